@@ -1,0 +1,16 @@
+using UnityEngine;
+using BeltarixUnityWrapper;
+
+namespace BeltarixUnityWrapper
+{
+	public class CheckWinnerDetailsSubmitted : AndroidJavaProxy {
+		public CheckWinnerDetailsSubmitted() : base("com.beltarix.rewardsmodule.CheckWinnerDetailsSubmitted") {
+			Debug.Log ("CheckWinnerDetailsSubmitted constructor");
+		}
+
+		public void onWinnerDetailsSubmitted(bool success){
+			Debug.Log ("CheckWinnerDetailsSubmitted onWinnerDetailsSubmitted " + success);
+
+		}
+	}
+}

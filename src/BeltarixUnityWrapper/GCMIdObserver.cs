@@ -1,0 +1,17 @@
+using UnityEngine;
+using BeltarixUnityWrapper;
+
+namespace BeltarixUnityWrapper
+{
+	public class GCMIdObserver : AndroidJavaProxy {
+		public GCMIdObserver() : base("in.co.cc.nsdk.utils.GCMUtil$GCMIdObserver") {
+			Debug.Log ("GCMIdObserver constructor");
+		}
+
+		public void onGCMIdObtained(bool success, string id)
+		{
+			Debug.Log ("GCMListener success:" + success + " Id:" + id);
+	
+		}
+	}
+}

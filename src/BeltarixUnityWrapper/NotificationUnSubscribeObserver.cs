@@ -1,0 +1,17 @@
+using UnityEngine;
+using BeltarixUnityWrapper;
+
+namespace BeltarixUnityWrapper
+{
+	public class NotificationUnSubscribeObserver : AndroidJavaProxy {
+		public NotificationUnSubscribeObserver() : base("in.co.cc.nsdk.network.observers.NotificationUnSubscribeObserver") {
+			Debug.Log ("NotificationUnSubscribeObserver constructor");
+		}
+
+		public void onTopicUnSubscribed(bool success, string message)
+		{
+			Debug.Log ("onTopicUnSubscribed success:" + success + " message:" + message);
+
+		}
+	}
+}

@@ -1,0 +1,17 @@
+using UnityEngine;
+using BeltarixUnityWrapper;
+
+namespace BeltarixUnityWrapper
+{
+	public class UnlockObserver : AndroidJavaProxy {
+		public UnlockObserver() : base("in.co.cc.nsdk.network.observers.achievemnts.UnlockObserver") {
+			Debug.Log ("UnlockObserver constructor");
+		}
+
+		public void onUnlocked(bool success, AndroidJavaObject a, string response)
+		{
+			Debug.Log ("onUnlocked success:" + success + " response:" + response);
+
+		}
+	}
+}

@@ -1,0 +1,17 @@
+using UnityEngine;
+using BeltarixUnityWrapper;
+
+namespace BeltarixUnityWrapper
+{
+	public class UserLeaderBoardObserver : AndroidJavaProxy {
+		public UserLeaderBoardObserver() : base("in.co.cc.nsdk.network.observers.UserLeaderBoardObserver") {
+			Debug.Log ("UserLeaderBoardObserver constructor");
+		}
+
+		public void onUserLeaderBoardFetched(bool success, string message)
+		{
+			Debug.Log ("UserLeaderBoardObserver success:" + success + " message:" + message);
+
+		}
+	}
+}

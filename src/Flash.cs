@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class Flash : MonoBehaviour {
+	private void FlashComplete(){
+		gameObject.SetActive (false);
+	}
+}

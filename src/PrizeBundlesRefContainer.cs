@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class PrizeBundlesRefContainer
+{
+    public ATAdmin.AddTournament_PrizeBundle[] prizeBundles;
+}

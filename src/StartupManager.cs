@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class StartupManager : Singleton<StartupManager>
+{
+    private void Awake()
+    {
+        Immortalize();
+    }
+}

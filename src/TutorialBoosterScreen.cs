@@ -1,0 +1,5 @@
+using UI.Abstract;
+using UnityEngine;
+
+public class TutorialBoosterScreen : UI.Abstract.Screen<TutorialBoosterScreen> {
+}
