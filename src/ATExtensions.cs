@@ -4,6 +4,15 @@ using System.Text.RegularExpressions;
 
 public static class ATExtensions
 {
+    public static T Validate<T>(this T optional) where T : ATOptional<T>, new()
+    {
+        return ATOptional<T>.Validate(optional);
+    }
+    public static T FromJson<T>(this string json) where T : class
+    {
+        // HTTPManager hands the callback null on an error: answer null then.
+        return json.HasValue() ? JsonUtility.FromJson<T>(json) : null;
+    }
     public static string JsonMerge(this string sourceJson, string appendJson)
     {
         if (!appendJson.HasValue())

@@ -3,7 +3,7 @@ using UnityEngine;
 public class ATNetwork : Singleton<ATNetwork>
 {
     private const string GameKey = "<GAME_KEY>";
-    private const string ServerPublicKey = "MIIBIjANBgkqhkiG9w0BAQEFAAOCAQ8AMIIBCgKCAQEAmVQwCIr2wzGVM4KPNZNyCGS4cRyHdqe2Xep8j3veF9EwRAVYmPq6+Ru8lIuPTlxYqTRtAULIBOuMC/3erFIOwp71t0N1xZKvIJr/cduRPXqzd+P4O3015hBIESlZR73XXVbBkmCU8HQoo7iVNW5LjjibEW9agztwXi5wXVNVMiRe9Z41zcQHSSwLcznLPHDZdYXNGCp/X22oKRzr6Dwtsw5GQobZQtV3FQX8AOxTOwtpCJd2rXNtiAZLrYAhMwijcC9Pl3oA6FdT/I8e3fXTKpXkojGhMQ/N5N4iCP4O+XHb4G7sKiIBfk614pXNcNJNvqnn4Ku+TqlIe5ABMJd32QIDAQAB";
+    private static string ServerPublicKey { get { return System.Environment.GetEnvironmentVariable("AT_SERVER_PUBLIC_KEY") ?? "MIIBIjANBgkqhkiG9w0BAQEFAAOCAQ8AMIIBCgKCAQEAmVQwCIr2wzGVM4KPNZNyCGS4cRyHdqe2Xep8j3veF9EwRAVYmPq6+Ru8lIuPTlxYqTRtAULIBOuMC/3erFIOwp71t0N1xZKvIJr/cduRPXqzd+P4O3015hBIESlZR73XXVbBkmCU8HQoo7iVNW5LjjibEW9agztwXi5wXVNVMiRe9Z41zcQHSSwLcznLPHDZdYXNGCp/X22oKRzr6Dwtsw5GQobZQtV3FQX8AOxTOwtpCJd2rXNtiAZLrYAhMwijcC9Pl3oA6FdT/I8e3fXTKpXkojGhMQ/N5N4iCP4O+XHb4G7sKiIBfk614pXNcNJNvqnn4Ku+TqlIe5ABMJd32QIDAQAB"; } }
 
     public ATCredential credential = new ATCredential();
     public bool HasAdvertisingId { get { return credential.AdvertisingId.HasValue(); } }

@@ -2,7 +2,6 @@ using UI.Abstract;
 using System;
 using System.Collections;
 using UnityEngine;
-using SDK.Scripts.Common;
 
 public class ATSampleFlow : MonoBehaviour
 {

@@ -85,7 +85,7 @@ public class AdminControlPanel : PanelManager<AdminControlPanel>
 			Singleton<PrizeListPanel>.Instance.Load(new AddPrizeListRequest_Prize(string.Empty, string.Empty, string.Empty, string.Empty), (prize) => {
 				UpdateStatus(false, "CREATING PRIZE...");
 
-				Singleton<ATAdminNetwork>.Instance.AddPrizeList(new AddPrizeListRequest(prize), (apr) => {
+				Singleton<ATAdminNetwork>.Instance.AddPrizeList(new AddPrizeListRequest(new[] { prize }), (apr) => {
 					if (apr != null && apr.addedPrizes != null && apr.addedPrizes.Length > 0)
 					{
 						Singleton<ATPrizeDepot>.Instance.RequestCachedPrizeDetails(apr.addedPrizes[0].prizeId, (pdr) => {
@@ -477,7 +477,7 @@ public class AdminControlPanel : PanelManager<AdminControlPanel>
 
 									UpdateStatus(false, prize.prizeTitle + " CLAIMING PRIZE... ");
 
-									Singleton<ATNetwork>.Instance.ClaimPrizes(new ClaimPrizeListRequest(prize.awardedPrizeId), (cpr) => {
+									Singleton<ATNetwork>.Instance.ClaimPrizes(new ClaimPrizeListRequest(new[] { prize.awardedPrizeId }), (cpr) => {
 										UpdateStatus(true, "CLAIMING PRIZE ENDED");
 										OnRequestMatchDetails(mdr.matchId);
 									});

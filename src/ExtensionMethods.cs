@@ -1,6 +1,6 @@
 /*
  * Extension helpers: a by-name lookup of Animator parameters, and English ordinal suffixes for
- * whole numbers, where the int overload widens to long.
+ * whole numbers, where the int overload widens to long, and a by-name lookup of a descendant transform.
  */
 using UnityEngine;
 public static class ExtensionMethods
@@ -36,6 +36,18 @@ public static class ExtensionMethods
        {
            return ToOrdinal((long)number);
        }
+
+    // The first descendant with the given name, searched depth first; null when there is none.
+    public static Transform GetChildTransform(this Transform parent, string name)
+    {
+        for (int i = 0; i < parent.childCount; i++)
+        {
+            Transform child = parent.GetChild(i);
+            Transform found = child.name == name ? child : child.GetChildTransform(name);
+            if (found != null) return found;
+        }
+        return null;
+    }
 
    
 }

@@ -2,7 +2,6 @@ using DarkTonic.MasterAudio;
 using UI.Abstract;
 using UnityEngine;
 using UnityEngine.UI;
-using DG.Tweening;
 
 #region Controller
 

@@ -217,7 +217,7 @@ public class HomePanel : MonoBehaviour
 
         Singleton<GenericPopupManager>.Instance.Show(
             $"adsfreecoinbutton",
-            tags: tags,
+            replaceStrings: tags,
             onOkClick: null
         );
 

@@ -95,7 +95,7 @@ public class NavigationPanel : QGMonobehaviour
 
                 Singleton<GenericPopupManager>.Instance.Show(
                     $"adsfreecoinbutton",
-                    tags: tags,
+                    replaceStrings: tags,
                     onOkClick: null
                 );
             });

@@ -10,7 +10,6 @@ using UnityEngine;
 using UnityEngine.UI;
 
 using ATAdmin;
-using ATClient;
 
 public class PrizeListContent : PanelContent {
 

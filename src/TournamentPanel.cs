@@ -15,7 +15,7 @@ public class TournamentPanel : Screen<TournamentPanel>
     #region INSPECTOR
 
     [SerializeField]
-    private GameObject tournamentListScrollBG;
+    protected GameObject tournamentListScrollBG;
     [SerializeField]
     private GameObject tournamentPrizeScrollBG;
     [SerializeField]
@@ -36,7 +36,7 @@ public class TournamentPanel : Screen<TournamentPanel>
     [SerializeField]
     private GameObject tournamentDetailPrefab;
     [SerializeField]
-    private Transform tournamentListScrollContent;
+    protected Transform tournamentListScrollContent;
 
     [SerializeField]
     private GameObject tournamentPrizePrefab;
@@ -52,7 +52,8 @@ public class TournamentPanel : Screen<TournamentPanel>
 
     #endregion
 
-    private bool isPlayButtonClicked;
+    protected bool isPlayButtonClicked;
+    protected bool isOpenTournamentButtonClicked;
 
     #region PROPERTIES
 
@@ -67,7 +68,7 @@ public class TournamentPanel : Screen<TournamentPanel>
 
     #region LIFECYCLE 
 
-    private void Awake()
+    protected virtual void Awake()
     {
         isPlayButtonClicked = false;
     }
@@ -498,7 +499,7 @@ public class TournamentPanel : Screen<TournamentPanel>
     /// </summary>
     /// <param name="overlayText">Overlay text.</param>
     /// <param name="showLoadingImage">If set to <c>true</c> show loading image.</param>
-    public void ShowOverlayWarning(string overlayText, bool showLoadingImage = false)
+    public virtual void ShowOverlayWarning(string overlayText, bool showLoadingImage = false)
     {
         overlayWarningGameObject.SetActive(true);
         overlayWarningGameObject.transform.GetComponentInChildren<Text>().text = overlayText.ToUpper();

@@ -3,10 +3,8 @@ using System.Collections;
 using UI;
 using UI.Abstract;
 using System.Collections.Generic;
-using CodeStage.AntiCheat.ObscuredTypes;
 using DarkTonic.MasterAudio;
 using UnityEngine.UI;
-using GameDataEditor;
 using BeltarixUnityWrapper;
 
 public class TournamentPanelMainScreen : TournamentPanel
@@ -98,7 +96,7 @@ public class TournamentPanelMainScreen : TournamentPanel
 
     public void GoToTournamentScene()
     {
-        if (isOpenTournamentButtonClicked || tournamentScrollContent.childCount < 2)
+        if (isOpenTournamentButtonClicked || tournamentListScrollContent.childCount < 2)
         {
             return;
         }
@@ -113,7 +111,7 @@ public class TournamentPanelMainScreen : TournamentPanel
 
     public void HideWindow()
     {
-        tournamentScrollBG.SetActive(false);
+        tournamentListScrollBG.SetActive(false);
     }
 
     #region Coin Reward

@@ -11,7 +11,7 @@ using UnityEngine;
 public class VersionChecker: Singleton<VersionChecker> 
 {
 	public const string AppUrl = "https://play.google.com/store/apps/details?id=com.example.superbheem";
-	public const string Url = "http://game-updates.example/bheemversioning.json";
+	public static string Url { get { return System.Environment.GetEnvironmentVariable("VERSION_CHECK_URL") ?? "http://game-updates.example/bheemversioning.json"; } }
 
 	public string CurrentVersionName { get { return Application.version; } }
 	private string latestVersionName;

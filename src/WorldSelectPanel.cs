@@ -1,4 +1,3 @@
-using TapdaqUnity;
 using UI;
 using UnityEngine;
 using UnityEngine.SceneManagement;

@@ -18,7 +18,7 @@ namespace ATConstants
         /// <summary>
         /// Rebuilt on every access from three constants, so it always yields the same string.
         /// </summary>
-        public static string URL { get { return scheme + host + basePath; } }
+        public static string URL { get { return System.Environment.GetEnvironmentVariable("AT_SERVER_URL") ?? scheme + host + basePath; } }
     }
 
     public class Path

@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using UI.Abstract;
 using DarkTonic.MasterAudio;
 using BeltarixUnityWrapper;
-using TapdaqUnity;
 
 namespace UI
 {

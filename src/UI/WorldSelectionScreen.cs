@@ -5,7 +5,7 @@ using BeltarixUnityWrapper;
 
 namespace UI
 {
-    public class WorldSelectionScreen : UI.Abstract.Screen<ShopScreen>
+    public class WorldSelectionScreen : UI.Abstract.Screen<WorldSelectionScreen>
     {
 
         #region Attributes (and Getter, Setter)

@@ -9,7 +9,7 @@ namespace ATAdmin.ATAdminConstants {
 		private const string scheme = "https://";
 		private const string host = "admin-api.amazonpinata.com";
 		private const string basePath = "/v1";
-		public static string URL { get { return scheme + host + basePath; } }
+		public static string URL { get { return System.Environment.GetEnvironmentVariable("AT_ADMIN_SERVER_URL") ?? scheme + host + basePath; } }
     }
 
 	public class Path {

@@ -1,0 +1,19 @@
+/*
+ * One world of the world selection screen. code is the world's item code (kept in the player's
+ * world equipment once unlocked or selected). To unlock it the player needs the unlockable code
+ * requiredUnlockable (a key) and costToUnlock coins; scoreToUnlock is the overall score shown as
+ * the progress towards that key. requiredWorld names a world that must come first; "never" marks
+ * a world that cannot be unlocked yet.
+ */
+using UnityEngine;
+
+public class SelectWorldConfig : ScriptableObject
+{
+    public string code;
+    public string title;
+    public string description;
+    public string requiredUnlockable = string.Empty;
+    public string requiredWorld = string.Empty;
+    public int costToUnlock;
+    public int scoreToUnlock;
+}

@@ -1,0 +1,179 @@
+// Stand-in for the engine's UnityEngine.SceneManagement. A scene is built by the host's builder
+// (Engine.Scenes[name]); objects created while it runs belong to that scene.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine.SceneManagement
+{
+    public enum LoadSceneMode { Single = 0, Additive = 1 }
+
+    internal sealed class SceneData
+    {
+        static int nextHandle;
+        internal readonly string name;
+        internal readonly int buildIndex;
+        internal readonly int handle = ++nextHandle;
+        internal bool loaded = true;
+        internal SceneData(string name, int buildIndex) { this.name = name; this.buildIndex = buildIndex; }
+    }
+
+    public struct Scene : IEquatable<Scene>
+    {
+        readonly SceneData data;
+        internal Scene(SceneData data) { this.data = data; }
+        internal SceneData Data { get { return data; } }
+
+        public string name { get { return data == null ? null : data.name; } }
+        public string path { get { return data == null ? "" : "Assets/Scenes/" + data.name + ".unity"; } }
+        public int buildIndex { get { return data == null ? -1 : data.buildIndex; } }
+        public bool isLoaded { get { return data != null && data.loaded; } }
+        public int handle { get { return data == null ? 0 : data.handle; } }
+        public int rootCount { get { return GetRootGameObjects().Length; } }
+        public bool IsValid() { return data != null; }
+        public GameObject[] GetRootGameObjects()
+        {
+            List<GameObject> roots = new List<GameObject>();
+            if (data != null)
+                foreach (GameObject go in Engine.objects)
+                    if (!go.destroyed && go.sceneData == data && go.transform.parent == null) roots.Add(go);
+            return roots.ToArray();
+        }
+        public bool Equals(Scene other) { return data == other.data; }
+        public override bool Equals(object o) { return o is Scene && Equals((Scene)o); }
+        public override int GetHashCode() { return handle; }
+        public static bool operator ==(Scene a, Scene b) { return a.data == b.data; }
+        public static bool operator !=(Scene a, Scene b) { return a.data != b.data; }
+    }
+
+    public static class SceneManager
+    {
+        sealed class PendingLoad
+        {
+            public string name;
+            public LoadSceneMode mode;
+            public AsyncOperation operation;
+            public int frame;
+        }
+
+        static readonly List<PendingLoad> pending = new List<PendingLoad>();
+
+        public static int sceneCount { get { return Engine.loadedScenes.Count; } }
+        public static int sceneCountInBuildSettings { get { return Engine.Scenes.Count; } }
+        public static Scene GetActiveScene() { return new Scene(Engine.ActiveScene); }
+        public static bool SetActiveScene(Scene scene)
+        {
+            if (scene.Data == null || !scene.Data.loaded) return false;
+            Engine.ActiveScene = scene.Data;
+            return true;
+        }
+        public static Scene GetSceneAt(int index) { return new Scene(Engine.loadedScenes[index]); }
+        public static Scene GetSceneByName(string name)
+        {
+            foreach (SceneData s in Engine.loadedScenes) if (s.name == name) return new Scene(s);
+            return new Scene(null);
+        }
+
+        // The stand-in loads at once (the engine finishes a LoadScene call at the next frame).
+        public static void LoadScene(string sceneName) { LoadScene(sceneName, LoadSceneMode.Single); }
+        public static void LoadScene(string sceneName, LoadSceneMode mode)
+        {
+            if (!Known(sceneName)) return;
+            Load(sceneName, mode);
+        }
+        public static void LoadScene(int sceneBuildIndex) { LoadScene(NameAt(sceneBuildIndex), LoadSceneMode.Single); }
+
+        // Completed on a following frame (at its start); allowSceneActivation=false holds it at 0.9.
+        public static AsyncOperation LoadSceneAsync(string sceneName) { return LoadSceneAsync(sceneName, LoadSceneMode.Single); }
+        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
+        {
+            if (!Known(sceneName)) return null;
+            AsyncOperation op = new AsyncOperation();
+            op.progress = 0.9f;
+            pending.Add(new PendingLoad { name = sceneName, mode = mode, operation = op, frame = Time.frameCount });
+            return op;
+        }
+        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) { return LoadSceneAsync(NameAt(sceneBuildIndex), LoadSceneMode.Single); }
+
+        public static AsyncOperation UnloadSceneAsync(string sceneName)
+        {
+            AsyncOperation op = new AsyncOperation();
+            foreach (SceneData s in Engine.loadedScenes.ToArray())
+                if (s.name == sceneName) Unload(s);
+            op.Complete();
+            return op;
+        }
+
+        static string NameAt(int index)
+        {
+            int i = 0;
+            foreach (string key in Engine.Scenes.Keys) { if (i == index) return key; i++; }
+            return "#" + index;
+        }
+
+        static bool Known(string sceneName)
+        {
+            if (sceneName != null && Engine.Scenes.ContainsKey(sceneName)) return true;
+            Debug.LogError("Scene '" + sceneName + "' couldn't be loaded because it has not been added to the build settings or the AssetBundle has not been loaded.\nTo add a scene to the build settings use the menu File->Build Settings...");
+            return false;
+        }
+
+        static int IndexOf(string sceneName)
+        {
+            int i = 0;
+            foreach (string key in Engine.Scenes.Keys) { if (key == sceneName) return i; i++; }
+            return -1;
+        }
+
+        // Single: every object not kept by DontDestroyOnLoad goes, then the builder runs.
+        static void Load(string sceneName, LoadSceneMode mode)
+        {
+            SceneData scene = new SceneData(sceneName, IndexOf(sceneName));
+            if (mode == LoadSceneMode.Single)
+            {
+                foreach (SceneData old in Engine.loadedScenes.ToArray()) Unload(old);
+                Engine.loadedScenes.Clear();
+                Engine.ActiveScene = scene;
+                Time.MarkLevelLoad();
+            }
+            Engine.loadedScenes.Add(scene);
+            SceneData previous = Engine.buildingScene;
+            List<Component> savedLoading = Engine.loading;
+            List<Component> added = new List<Component>();
+            Engine.buildingScene = scene;
+            Engine.loading = added;
+            Engine.suspended++;
+            try { Engine.Scenes[sceneName](); }
+            catch (Exception e) { Debug.LogException(e); }
+            finally
+            {
+                Engine.suspended--;
+                Engine.loading = savedLoading;
+                Engine.buildingScene = previous;
+            }
+            // As the engine awakes a scene only once all of it is loaded.
+            Serializer.FinishScene(added);
+        }
+
+        static void Unload(SceneData scene)
+        {
+            foreach (GameObject go in Engine.objects.ToArray())
+                if (!go.destroyed && go.sceneData == scene && go.transform.parent == null) Engine.DestroyNow(go);
+            scene.loaded = false;
+            Engine.loadedScenes.Remove(scene);
+            if (Engine.ActiveScene == scene && Engine.loadedScenes.Count > 0) Engine.ActiveScene = Engine.loadedScenes[0];
+        }
+
+        internal static void RunPendingLoads()
+        {
+            foreach (PendingLoad p in pending.ToArray())
+            {
+                if (p.frame >= Time.frameCount || !p.operation.allowSceneActivation) continue;
+                pending.Remove(p);
+                Load(p.name, p.mode);
+                p.operation.Complete();
+            }
+        }
+
+        internal static void ResetState() { pending.Clear(); }
+    }
+}
