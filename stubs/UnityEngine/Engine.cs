@@ -125,12 +125,12 @@ namespace UnityEngine
         }
 
         // ---- messages ----
-        static readonly Dictionary<string, MethodInfo> methodCache = new Dictionary<string, MethodInfo>();
+        static readonly Dictionary<(Type, string, int), MethodInfo> methodCache = new Dictionary<(Type, string, int), MethodInfo>();
 
         // The engine finds messages by name on the class and its bases, private ones too.
         internal static MethodInfo FindMethod(Type type, string name, int argCount)
         {
-            string key = type.AssemblyQualifiedName + ":" + name + ":" + argCount;
+            var key = (type, name, argCount);
             MethodInfo found;
             lock (methodCache)
             {

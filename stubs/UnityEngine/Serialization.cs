@@ -22,6 +22,7 @@ namespace UnityEngine
         {
             internal readonly List<Component> chain = new List<Component>();
             internal readonly List<Behaviour> created = new List<Behaviour>();
+            internal bool plainOnly;   // only strings, arrays, lists, [Serializable] classes; no object references
         }
 
         // ---- types ----
@@ -171,7 +172,15 @@ namespace UnityEngine
             if (c == null) return null;
             if (ctx == null)
             {
-                if (Engine.loading != null && !go.isAsset) Engine.loading.Add(c);
+                if (Engine.loading != null && !go.isAsset)
+                {
+                    // In a scene builder: the plain serialized data exists at once (the builder may set
+                    // nested fields); the references are filled after the builder returns.
+                    Engine.loading.Add(c);
+                    FillContext plain = new FillContext { plainOnly = true };
+                    plain.chain.Add(c);
+                    Fill(c, go, plain, depth, null);
+                }
                 else if (c is Behaviour) Engine.RefreshComponent((Behaviour)c);
                 return c;
             }
@@ -234,6 +243,7 @@ namespace UnityEngine
         internal static object Make(Type ft, string name, GameObject owner, FillContext ctx, int depth)
         {
             if (ft == typeof(string)) return "";
+            if (ctx.plainOnly && typeof(Object).IsAssignableFrom(ft)) return null;
             if (ft.IsArray) return Array.CreateInstance(ft.GetElementType(), 0);
             if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(ft);
             if (ft == typeof(GameObject)) return ChildOf(owner, name);

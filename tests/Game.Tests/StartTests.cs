@@ -1,0 +1,25 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+public class StartTests
+{
+    [Fact]
+    public void SplashLeadsThroughTheTransitionToTheMainScreen()
+    {
+        var logged = new List<string>();
+        Application.LogCallback onLog = (text, stack, type) => logged.Add(text);
+        Application.logMessageReceived += onLog;
+        try
+        {
+            Play.Start("SplashScene");
+            Play.Until(() => Play.ActiveScene == "MainScene");
+            Play.Seconds(1);
+        }
+        finally { Application.logMessageReceived -= onLog; }
+
+        Assert.NotNull(Object.FindObjectOfType<StartupManager>());
+        Assert.NotNull(UI.Abstract.Screen<UI.MainScreen>.Instance);
+        Assert.Contains(logged, line => line.Contains("Superbheemclash_screen_Open"));
+    }
+}
