@@ -56,6 +56,7 @@ public class GooglePlayServicesManager : Singleton<GooglePlayServicesManager>
 
         Social.localUser.Authenticate((bool success) =>
         {
+            WillStandBy(false);
             if (success)
             {
                 HasLogin = true;
@@ -68,7 +69,6 @@ public class GooglePlayServicesManager : Singleton<GooglePlayServicesManager>
             {
                 Singleton<GenericPopupManager>.Instance.Show("googleloginfailed");
             }
-            WillStandBy(false);
         });
     }
 

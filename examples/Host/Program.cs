@@ -6,12 +6,13 @@
  *   click NAME                 a Button whose object name or path ends with NAME (or whose label is NAME)
  *   call TYPE.METHOD [ARGS]    a public method of a component of that type in the loaded scenes
  *   type NAME TEXT             an InputField: sets its text, then its value-changed and end-edit events
+ *   slide NAME VALUE           a Slider: sets its value (its value-changed event follows)
  *   key KEYCODE                the key is down during the next frame
  *   wait SECONDS               runs frames for that long
  *   show                       prints only
  *   quit                       ends the host
- * After each command it prints the active scene and every active Text, Button, InputField and
- * Toggle of the loaded scenes in hierarchy order. Debug.Log lines print as they come (with
+ * After each command it prints the active scene and every active Text, Button, InputField, Toggle
+ * and Slider of the loaded scenes in hierarchy order. Debug.Log lines print as they come (with
  * HOST_TRACE=1 in the environment, exceptions also print their stack trace). End of input or
  * Application.Quit ends the host.
  */
@@ -103,6 +104,7 @@ namespace Host
 
         static void Wait(double seconds)
         {
+            if (double.IsNaN(seconds)) return;
             double end = clock.Elapsed.TotalSeconds + seconds;
             while (clock.Elapsed.TotalSeconds < end && !Engine.QuitRequested) Step();
         }
@@ -121,16 +123,17 @@ namespace Host
                     case "click": Click(line); break;
                     case "call": Call(line); break;
                     case "type": TypeText(line); break;
+                    case "slide": Slide(line); break;
                     case "key": Key(line); break;
-                    case "wait": Wait(double.Parse(line, CultureInfo.InvariantCulture)); break;
+                    case "wait": Wait(Number(line)); break;
                     case "show": break;
                     case "quit": return false;
-                    default: Console.WriteLine("! unknown command '" + verb + "' (click, call, type, key, wait, show, quit)"); break;
+                    default: Console.WriteLine("! unknown command '" + verb + "' (click, call, type, slide, key, wait, show, quit)"); break;
                 }
             }
-            catch (FormatException e)
+            catch (Exception e)
             {
-                Console.WriteLine("! " + e.Message);
+                Debug.LogException(e); // a game exception escaping an event: logged, as the engine does
             }
             if (!Engine.QuitRequested) Print();
             return true;
@@ -164,6 +167,20 @@ namespace Host
             // The stand-in InputField may lack these events; the game binds none of its own.
             Fire(field, "onValueChanged", field.text);
             Fire(field, "onEndEdit", field.text);
+        }
+
+        static void Slide(string line)
+        {
+            string name = Word(ref line);
+            Slider slider = Find<Slider>(name, false);
+            if (slider == null) return;
+            if (!slider.interactable)
+            {
+                Console.WriteLine("! " + Path(slider.gameObject) + " is not interactable");
+                return;
+            }
+            double value = Number(line);
+            if (!double.IsNaN(value)) slider.value = (float)value;
         }
 
         static void Key(string name)
@@ -228,7 +245,10 @@ namespace Host
                 if (m.ReturnType != typeof(void)) Console.WriteLine("= " + (result ?? "null"));
                 return;
             }
-            Console.WriteLine("! " + type.FullName + " has no public method " + methodName + " taking " + args.Length + " argument(s) of those values");
+            if (target == null && Array.Exists(type.GetMethods(BindingFlags.Public | BindingFlags.Instance), m => m.Name == methodName))
+                Console.WriteLine("! no " + type.FullName + " in the loaded scenes");
+            else
+                Console.WriteLine("! " + type.FullName + " has no public method " + methodName + " taking " + args.Length + " argument(s) of those values");
         }
 
         #endregion
@@ -249,6 +269,7 @@ namespace Host
                     else if (c is Button) sb.Append(Path(go)).Append(((Button)c).interactable ? " [button]" : " [button, not interactable]").Append('\n');
                     else if (c is InputField) sb.Append(Path(go)).Append(" [input]: ").Append(OneLine(((InputField)c).text)).Append('\n');
                     else if (c is Toggle) sb.Append(Path(go)).Append(((Toggle)c).isOn ? " [toggle on]" : " [toggle off]").Append('\n');
+                    else if (c is Slider) sb.Append(Path(go)).Append(" [slider]: ").Append(((Slider)c).value.ToString(CultureInfo.InvariantCulture)).Append('\n');
                 }
             }
             Console.Write(sb.ToString());
@@ -290,8 +311,8 @@ namespace Host
             return path;
         }
 
-        // The first active, enabled T (hierarchy order) whose object name or path ends with name;
-        // for buttons also one whose label (a Text below it) reads name.
+        // The first active, enabled T (hierarchy order) whose object name or path ends with name
+        // (any case); for buttons, else one whose label (a Text below it) reads name.
         static T Find<T>(string name, bool byLabel) where T : Behaviour
         {
             var found = new List<T>();
@@ -302,7 +323,7 @@ namespace Host
                 {
                     if (!c.enabled) continue;
                     string path = Path(go);
-                    if (path == name || path.EndsWith("/" + name, StringComparison.Ordinal)) found.Add(c);
+                    if (path.Equals(name, StringComparison.OrdinalIgnoreCase) || path.EndsWith("/" + name, StringComparison.OrdinalIgnoreCase)) found.Add(c);
                     else if (byLabel && HasLabel(go, name)) labelled.Add(c);
                 }
             }
@@ -358,6 +379,15 @@ namespace Host
         #endregion
 
         #region arguments
+
+        // A number argument; NaN (and a message) when it is not one.
+        static double Number(string s)
+        {
+            double value;
+            if (double.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out value)) return value;
+            Console.WriteLine("! not a number: '" + s + "'");
+            return double.NaN;
+        }
 
         static string Word(ref string line)
         {

@@ -2,7 +2,7 @@
  * Stand-in for the tournament service: console entry of the server in Server.cs/Service.cs.
  *
  *   TournamentServer [PORT] [REQUIRED_VERSION] [--env-file FILE] [--key-file FILE]
- *                    [--game-key KEY] [--admin-key KEY] [--verbose]
+ *                    [--state-file FILE] [--game-key KEY] [--admin-key KEY] [--verbose]
  *
  * PORT 0 (the default) picks a free port; REQUIRED_VERSION (default empty: no requirement) is the
  * version the update file names. Once serving, it prints on standard output, one per line:
@@ -13,7 +13,8 @@
  *   AT_SERVER_PUBLIC_KEY=<base64 DER SubjectPublicKeyInfo of its RSA-2048 key>
  * (values need no quoting, so a shell can source them); --env-file writes the same lines to FILE
  * (complete when it appears), --key-file writes the public key alone. --verbose logs each request
- * to standard error. It serves until it gets SIGINT or SIGTERM.
+ * to standard error. --state-file keeps the key pair and the data in FILE between runs (loaded at start
+ * when it exists, written after each change). It serves until it gets SIGINT or SIGTERM.
  */
 using System;
 using System.IO;
@@ -27,7 +28,7 @@ namespace TournamentServer
         public static int Main(string[] args)
         {
             int port = 0;
-            string version = string.Empty, envFile = null, keyFile = null;
+            string version = string.Empty, envFile = null, keyFile = null, stateFile = null;
             string gameKey = Server.DefaultGameKey, adminKey = Server.DefaultAdminKey;
             bool verbose = false;
             int positional = 0;
@@ -43,10 +44,11 @@ namespace TournamentServer
                 {
                     if (a == "--env-file") envFile = next();
                     else if (a == "--key-file") keyFile = next();
+                    else if (a == "--state-file") stateFile = next();
                     else if (a == "--game-key") gameKey = next();
                     else if (a == "--admin-key") adminKey = next();
                     else if (a == "--verbose") verbose = true;
-                    else if (a == "-h" || a == "--help") { Console.WriteLine("usage: TournamentServer [PORT] [REQUIRED_VERSION] [--env-file FILE] [--key-file FILE] [--game-key KEY] [--admin-key KEY] [--verbose]"); return 0; }
+                    else if (a == "-h" || a == "--help") { Console.WriteLine("usage: TournamentServer [PORT] [REQUIRED_VERSION] [--env-file FILE] [--key-file FILE] [--state-file FILE] [--game-key KEY] [--admin-key KEY] [--verbose]"); return 0; }
                     else if (a.StartsWith("--", StringComparison.Ordinal)) throw new ArgumentException("unknown option " + a);
                     else if (positional++ == 0) { if (!int.TryParse(a, out port) || port < 0 || port > 65535) throw new ArgumentException("bad port " + a); }
                     else if (positional == 2) version = a;
@@ -59,7 +61,7 @@ namespace TournamentServer
                 }
             }
 
-            var server = Server.Start(port, version, gameKey, adminKey);
+            var server = Server.Start(port, version, gameKey, adminKey, stateFile);
             if (verbose) server.Log = Console.Error;
 
             string lines = "TOURNAMENT_SERVER_URL=" + server.Url + "\n";

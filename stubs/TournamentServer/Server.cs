@@ -57,17 +57,18 @@ namespace TournamentServer
             }
         }
 
-        private Server(HttpListener listener, int port, string requiredVersion, string gameKey, string adminKey)
+        private Server(HttpListener listener, int port, string requiredVersion, string gameKey, string adminKey, string stateFile)
         {
             this.listener = listener;
             Port = port;
             Url = "http://127.0.0.1:" + port;
             RequiredVersion = requiredVersion ?? string.Empty;
-            service = new Service(gameKey, adminKey);
+            service = new Service(gameKey, adminKey, stateFile);
         }
 
-        /// <summary>Starts serving on 127.0.0.1:port (0 picks a free port) and returns at once.</summary>
-        public static Server Start(int port, string requiredVersion, string gameKey = DefaultGameKey, string adminKey = DefaultAdminKey)
+        /// <summary>Starts serving on 127.0.0.1:port (0 picks a free port) and returns at once. With a stateFile,
+        /// the key pair and the data are loaded from it (when it exists) and written to it after each change.</summary>
+        public static Server Start(int port, string requiredVersion, string gameKey = DefaultGameKey, string adminKey = DefaultAdminKey, string stateFile = null)
         {
             for (int attempt = 0; ; attempt++)
             {
@@ -84,7 +85,7 @@ namespace TournamentServer
                     if (port != 0 || attempt >= 20) throw;
                     continue;
                 }
-                var server = new Server(listener, p, requiredVersion, gameKey, adminKey);
+                var server = new Server(listener, p, requiredVersion, gameKey, adminKey, stateFile);
                 Task.Run(server.Loop);
                 return server;
             }
@@ -137,7 +138,8 @@ namespace TournamentServer
                 JToken result;
                 lock (gate)
                 {
-                    result = Route(request.HttpMethod, path, ParseQuery(request.Url.Query), request.Headers, text);
+                    try { result = Route(request.HttpMethod, path, ParseQuery(request.Url.Query), request.Headers, text); }
+                    finally { service.Save(); }
                 }
                 status = 200;
                 body = result == null ? string.Empty : result.ToString(Formatting.None);

@@ -2,11 +2,13 @@
  * Stand-in for the tournament service and its admin service: the routes ATNetwork and
  * ATAdminNetwork call, with the JSON shapes of the game's ATRequest.*, ATOptional.* and ATAdmin
  * classes, over players, sessions, prizes, tournaments, matches, scores and awarded prizes kept in
- * memory. Server.cs serves it over HTTP; callers hold Server's lock, so nothing here is concurrent.
+ * memory (and, when given a state file, kept there between runs). Server.cs serves it over HTTP;
+ * callers hold Server's lock, so nothing here is concurrent.
  * Times are epoch milliseconds. Errors throw ApiError (status + message).
  */
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
@@ -51,11 +53,54 @@ namespace TournamentServer
 
         public string PublicKey { get; private set; }
 
-        public Service(string gameKey, string adminKey)
+        /// <summary>What a state file keeps: the key pair and everything above (references kept by $id/$ref).</summary>
+        private sealed class Saved
+        {
+            public string Key;
+            public Dictionary<string, Player> Players;
+            public Dictionary<string, Prize> Prizes;
+            public List<Tournament> Tournaments;
+            public Dictionary<string, Session> Sessions;
+            public List<Award> Awards;
+        }
+        private static readonly JsonSerializerSettings SavedJson = new JsonSerializerSettings { PreserveReferencesHandling = PreserveReferencesHandling.Objects };
+        private readonly string statePath;
+        private string savedText;
+
+        /// <summary>statePath (may be null): a file the state is loaded from at start and written to after each change.</summary>
+        public Service(string gameKey, string adminKey, string statePath = null)
         {
             this.gameKey = gameKey;
             this.adminKey = adminKey;
+            this.statePath = statePath;
+            if (statePath != null && File.Exists(statePath))
+            {
+                var saved = JsonConvert.DeserializeObject<Saved>(savedText = File.ReadAllText(statePath), SavedJson);
+                key.ImportPkcs8PrivateKey(Convert.FromBase64String(saved.Key), out _);
+                foreach (var x in saved.Players) playersByToken.Add(x.Key, x.Value);
+                foreach (var x in saved.Prizes) prizes.Add(x.Key, x.Value);
+                tournaments.AddRange(saved.Tournaments);
+                foreach (var x in saved.Sessions) sessions.Add(x.Key, x.Value);
+                foreach (var a in saved.Awards) { awards.Add(a.Id, a); awardList.Add(a); }
+            }
             PublicKey = Convert.ToBase64String(key.ExportSubjectPublicKeyInfo());
+            Save();
+        }
+
+        /// <summary>Writes the state file (through a temporary file and a rename) when the state has changed.</summary>
+        public void Save()
+        {
+            if (statePath == null) return;
+            string text = JsonConvert.SerializeObject(new Saved
+            {
+                Key = Convert.ToBase64String(key.ExportPkcs8PrivateKey()), Players = playersByToken, Prizes = prizes,
+                Tournaments = tournaments, Sessions = sessions, Awards = awardList,
+            }, Formatting.Indented, SavedJson);
+            if (text == savedText) return;
+            string temp = statePath + ".tmp";
+            File.WriteAllText(temp, text);
+            File.Move(temp, statePath, true);
+            savedText = text;
         }
 
         private static long Now { get { return DateTimeOffset.UtcNow.ToUnixTimeMilliseconds(); } }
@@ -434,15 +479,16 @@ namespace TournamentServer
             return UseAttempt(e);
         }
 
-        /// <summary>INDIVIDUAL keeps the best score by winType (HIGHEST/LOWEST); CUMULATIVE adds. Needs an entered attempt.</summary>
+        /// <summary>INDIVIDUAL keeps the best score by winType (HIGHEST/LOWEST); CUMULATIVE adds. A score sent without entering
+        /// (AdminControlPanel.OnSubmitScore) uses an attempt itself.</summary>
         private JToken SubmitScore(Player p, Match m, JObject b)
         {
             var e = EntryOf(p, m);
             if (e == null) throw new ApiError(400, "player has not entered this match");
             CheckLive(m.Tournament);
-            if (!e.InAttempt) throw new ApiError(400, "enter the match before submitting a score");
             if (b["score"] == null || b["score"].Type == JTokenType.Null) throw new ApiError(400, "score is required");
             long score = (long)b["score"];
+            if (!e.InAttempt) UseAttempt(e);
             long now = Now;
             if (m.Tournament.ScoreType == "CUMULATIVE")
             {

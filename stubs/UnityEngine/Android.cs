@@ -1,6 +1,8 @@
 // Stand-in for the engine's Android bridge (AndroidJavaObject, AndroidJavaClass, AndroidJavaProxy,
 // AndroidJavaRunnable) on a device with no Java: calls and field reads answer default values (an
-// AndroidJavaObject-typed result is a new blank object of class java.lang.Object), and nothing is logged.
+// AndroidJavaObject-typed result is a new blank object of class java.lang.Object), and nothing is logged,
+// except that the device runs a runnable given to runOnUiThread and shows a toast (Toast.makeText(...).show())
+// as the log line "Android toast: TEXT".
 // AndroidJavaProxy.Invoke calls the proxy's C# method of that name by reflection, as the Java side would.
 using System;
 using System.Reflection;
@@ -12,14 +14,24 @@ namespace UnityEngine
     public class AndroidJavaObject : IDisposable
     {
         internal readonly string className;
+        internal object text; // a java.lang.String's value, a toast's text
 
-        public AndroidJavaObject(string className, params object[] args) { this.className = className; }
+        public AndroidJavaObject(string className, params object[] args) { this.className = className; if (className == "java.lang.String" && args.Length == 1) text = args[0]; }
         internal AndroidJavaObject() { className = "java.lang.Object"; }
 
-        public void Call(string methodName, params object[] args) { }
+        public void Call(string methodName, params object[] args)
+        {
+            if (methodName == "runOnUiThread" && args.Length == 1 && args[0] is AndroidJavaRunnable) ((AndroidJavaRunnable)args[0])();
+            else if (methodName == "show" && className == "android.widget.Toast") Debug.Log("Android toast: " + text);
+        }
         public ReturnType Call<ReturnType>(string methodName, params object[] args) { return Answer<ReturnType>(); }
         public void CallStatic(string methodName, params object[] args) { }
-        public ReturnType CallStatic<ReturnType>(string methodName, params object[] args) { return Answer<ReturnType>(); }
+        public ReturnType CallStatic<ReturnType>(string methodName, params object[] args)
+        {
+            if (className == "android.widget.Toast" && methodName == "makeText" && args.Length == 3 && typeof(ReturnType) == typeof(AndroidJavaObject))
+                return (ReturnType)(object)new AndroidJavaObject(className) { text = args[1] is AndroidJavaObject ? ((AndroidJavaObject)args[1]).text : args[1] };
+            return Answer<ReturnType>();
+        }
         public FieldType Get<FieldType>(string fieldName) { return Answer<FieldType>(); }
         public FieldType GetStatic<FieldType>(string fieldName) { return Answer<FieldType>(); }
         public void Set<FieldType>(string fieldName, FieldType val) { }

@@ -18,6 +18,7 @@ namespace UnityEngine
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal bool done;
         internal int waitFrame;          // resume no earlier than the frame after this one
+        internal long waitSeq;           // when it last yielded: coroutines due together resume in that order
         internal float resumeTime = -1;  // WaitForSeconds target in scaled time
         internal AsyncOperation waitOperation;
         internal Coroutine waitCoroutine;

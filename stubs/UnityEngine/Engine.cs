@@ -380,6 +380,7 @@ namespace UnityEngine
                 if (c.done) return;
                 if (!more) { c.stack.Pop(); continue; }
                 c.waitFrame = Time.frameCount;
+                c.waitSeq = ++yieldCount;
                 c.resumeTime = -1f;
                 c.waitOperation = null;
                 c.waitCoroutine = null;
@@ -414,9 +415,14 @@ namespace UnityEngine
             return !o.destroyed && o.go != null && o.go.activeInHierarchy;
         }
 
+        static long yieldCount;
+
+        // As the engine, coroutines due in the same frame resume in the order they yielded.
         static void ResumeCoroutines()
         {
-            foreach (Coroutine c in coroutines.ToArray())
+            Coroutine[] due = coroutines.ToArray();
+            Array.Sort(due, (a, b) => a.waitSeq.CompareTo(b.waitSeq));
+            foreach (Coroutine c in due)
             {
                 if (c.done) continue;
                 if (!OwnerRuns(c)) { StopCoroutine(c); continue; }

@@ -235,6 +235,7 @@ namespace UnityEngine
                     if (!(value is Object) && !(value is IEnumerable) && depth < MaxDepth) Fill(value, owner, ctx, depth + 1, null);
                     continue;
                 }
+                if (f.IsDefined(typeof(HideInInspector), false) && typeof(Object).IsAssignableFrom(ft)) continue; // the inspector cannot assign it
                 object made = Make(ft, FieldName(f), owner, ctx, depth);
                 if (made != null) f.SetValue(target, made);
             }
