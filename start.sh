@@ -4,8 +4,9 @@
 # The server stops when the host ends.
 #   ./start.sh [SCENE]        e.g. ./start.sh AdminScene
 # Host commands (one a line): click NAME, call TYPE.METHOD [ARGS], type NAME TEXT, slide NAME VALUE,
-# key KEYCODE, wait SECONDS, show, quit (see examples/Host/Program.cs). Buttons that a scene or
-# prefab binds to a method (none are bound here) are reached with call, e.g. the popups' buttons:
+# key KEYCODE, wait SECONDS, show, quit (see examples/Host/Program.cs); NAME#N picks the N-th match
+# as printed (e.g. click removeButton#2). Buttons that a scene or prefab binds to a method (none are
+# bound here) are reached with call, e.g. the popups' buttons:
 # call GenericPopupPanel.OnOkClick, call GenericPopupPanel.Close.
 # The server keeps its data in the folder of the game's saved data (GAME_DATA_DIR, default
 # ~/.local/share/game-standin), so a registration and the tournaments outlive a run.

@@ -3,7 +3,8 @@
  * (SceneList.cs), loads the first scene (first argument, default SplashScene) and steps frames at
  * real time, 30 a second. Commands come from standard input, one a line, read on a background
  * thread and run on the frame loop's thread between frames:
- *   click NAME                 a Button whose object name or path ends with NAME (or whose label is NAME)
+ *   click NAME                 a Button whose object name or path ends with NAME (or whose label is NAME);
+ *                              NAME#N takes the N-th match in printed order (click, type, slide)
  *   call TYPE.METHOD [ARGS]    a public method of a component of that type in the loaded scenes
  *   type NAME TEXT             an InputField: sets its text, then its value-changed and end-edit events
  *   slide NAME VALUE           a Slider: sets its value (its value-changed event follows)
@@ -11,7 +12,7 @@
  *   wait SECONDS               runs frames for that long
  *   show                       prints only
  *   quit                       ends the host
- * After each command it prints the active scene and every active Text, Button, InputField, Toggle
+ * After click, call, type, slide and key one frame runs (destroyed objects are gone); then it prints the active scene and every active Text, Button, InputField, Toggle
  * and Slider of the loaded scenes in hierarchy order. Debug.Log lines print as they come (with
  * HOST_TRACE=1 in the environment, exceptions also print their stack trace). End of input or
  * Application.Quit ends the host.
@@ -135,6 +136,7 @@ namespace Host
             {
                 Debug.LogException(e); // a game exception escaping an event: logged, as the engine does
             }
+            if (verb == "click" || verb == "call" || verb == "type" || verb == "slide") Step();
             if (!Engine.QuitRequested) Print();
             return true;
         }
@@ -220,6 +222,8 @@ namespace Host
                 if (target != null) break;
             }
             if (type == null) type = FindType(typeName);
+            Type single = type == null || type.IsAbstract || !NamedAs(type, "Singleton`1") ? null : typeof(Singleton<>).MakeGenericType(type);
+            if (target == null && single != null) target = single.GetProperty("Instance", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null); // the game's accessor makes one
             if (type == null)
             {
                 Console.WriteLine("! no component or type " + typeName + " in the loaded scenes");
@@ -311,10 +315,12 @@ namespace Host
             return path;
         }
 
-        // The first active, enabled T (hierarchy order) whose object name or path ends with name
-        // (any case); for buttons, else one whose label (a Text below it) reads name.
+        // The first (name#N: the N-th) active, enabled T (hierarchy order) whose object name or path
+        // ends with name (any case); for buttons, else one whose label (a Text below it) reads name.
         static T Find<T>(string name, bool byLabel) where T : Behaviour
         {
+            int hash = name.LastIndexOf('#'), n;
+            if (hash <= 0 || !int.TryParse(name.Substring(hash + 1), out n) || n < 1) n = 1; else name = name.Substring(0, hash);
             var found = new List<T>();
             var labelled = new List<T>();
             foreach (GameObject go in ActiveObjects())
@@ -328,13 +334,13 @@ namespace Host
                 }
             }
             if (found.Count == 0) found = labelled;
-            if (found.Count == 0)
+            if (found.Count < n)
             {
-                Console.WriteLine("! no active " + typeof(T).Name + " named " + name);
+                Console.WriteLine("! no active " + typeof(T).Name + " named " + name + (n > 1 ? "#" + n + " (" + found.Count + " match)" : ""));
                 return null;
             }
-            if (found.Count > 1) Console.WriteLine("(" + found.Count + " match " + name + "; using " + Path(found[0].gameObject) + ")");
-            return found[0];
+            if (found.Count > 1) Console.WriteLine("(" + found.Count + " match " + name + "; using #" + n + " " + Path(found[n - 1].gameObject) + ")");
+            return found[n - 1];
         }
 
         static bool HasLabel(GameObject go, string label)

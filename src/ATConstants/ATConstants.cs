@@ -16,7 +16,7 @@ namespace ATConstants
         private const string basePath = "/v1";
 
         /// <summary>
-        /// Rebuilt on every access from three constants, so it always yields the same string.
+        /// Rebuilt on every access: the AT_SERVER_URL setting when it is set, else the three constants.
         /// </summary>
         public static string URL { get { return System.Environment.GetEnvironmentVariable("AT_SERVER_URL") ?? scheme + host + basePath; } }
     }

@@ -15,66 +15,52 @@ namespace BeltarixUnityWrapper
 
 		public void onAdStarted(AndroidJavaObject map){
 			Debug.Log ("onAdStarted");
-			NSDK.instance.onAdStarted (ToDictionary (map));
+			NSDK.instance.onAdStarted (VideoCallback.ToDictionary (map));
 		}
 
 		public void onAdCompleted(AndroidJavaObject map){
 			Debug.Log ("onAdCompleted");
-			NSDK.instance.onAdCompleted (ToDictionary (map));
+			NSDK.instance.onAdCompleted (VideoCallback.ToDictionary (map));
 		}
 
 		public void onAdSkipped(AndroidJavaObject map){
 			Debug.Log ("onAdSkipped");
-			NSDK.instance.onAdSkipped (ToDictionary (map));
+			NSDK.instance.onAdSkipped (VideoCallback.ToDictionary (map));
 		}
 
 		public void onAdLoaded(AndroidJavaObject map){
 			Debug.Log ("onAdLoaded");
-			NSDK.instance.onAdLoaded (ToDictionary (map));
+			NSDK.instance.onAdLoaded (VideoCallback.ToDictionary (map));
 		}
 
 		public void onAdClicked(AndroidJavaObject map){
 			Debug.Log ("onAdClicked");
-			NSDK.instance.onAdClicked (ToDictionary (map));
+			NSDK.instance.onAdClicked (VideoCallback.ToDictionary (map));
 		}
 
 		public void onAdErrorReceived(AndroidJavaObject map){
 			Debug.Log ("onAdErrorReceived");
-			NSDK.instance.onAdErrorReceived (ToDictionary (map));
+			NSDK.instance.onAdErrorReceived (VideoCallback.ToDictionary (map));
 		}
 
 		public void onAdClosed(AndroidJavaObject map){
 			Debug.Log ("onAdClosed");
-			NSDK.instance.onAdClosed (ToDictionary (map));
+			NSDK.instance.onAdClosed (VideoCallback.ToDictionary (map));
 		}
 
 		public void onShowAd(AndroidJavaObject map){
 			Debug.Log ("onShowAd");
-			NSDK.instance.onShowAd (ToDictionary (map));
+			NSDK.instance.onShowAd (VideoCallback.ToDictionary (map));
 		}
 
 		public void onAdRequestSend(AndroidJavaObject map){
 			Debug.Log ("onAdRequestSend");
-			NSDK.instance.onAdRequestSend (ToDictionary (map));
+			NSDK.instance.onAdRequestSend (VideoCallback.ToDictionary (map));
 		}
 
 		public void onAdOpened(AndroidJavaObject map){
 			Debug.Log ("onAdOpened");
-			NSDK.instance.onAdOpened (ToDictionary (map));
-		}
-
-		// The Java side sends each event's details as a java.util.Map<String, String>.
-		static Dictionary<string, string> ToDictionary(AndroidJavaObject map){
-			Dictionary<string, string> dic = new Dictionary<string, string> ();
-			if (map == null) {
-				return dic;
-			}
-			AndroidJavaObject keys = map.Call<AndroidJavaObject> ("keySet").Call<AndroidJavaObject> ("iterator");
-			while (keys.Call<bool> ("hasNext")) {
-				string key = keys.Call<string> ("next");
-				dic [key] = map.Call<string> ("get", key);
-			}
-			return dic;
+			NSDK.instance.onAdOpened (VideoCallback.ToDictionary (map));
 		}
 	}
 }

@@ -39,7 +39,7 @@ namespace BeltarixUnityWrapper
 		}
 
 		// The Java side sends each event's details as a java.util.Map<String, String>.
-		static Dictionary<string, string> ToDictionary(AndroidJavaObject map){
+		internal static Dictionary<string, string> ToDictionary(AndroidJavaObject map){
 			Dictionary<string, string> dic = new Dictionary<string, string> ();
 			if (map == null) {
 				return dic;
