@@ -43,7 +43,7 @@ trap 'exit 130' INT TERM
 
 data=${GAME_DATA_DIR:-$HOME/.local/share/game-standin}
 mkdir -p "$data"
-dotnet "$server_dll" 0 --env-file "$work/server.env" --state-file "$data/tournament-state.json" \
+dotnet "$server_dll" 0 "${REQUIRED_VERSION:-1.0.0}" --env-file "$work/server.env" --state-file "$data/tournament-state.json" \
     </dev/null >"$work/server.log" 2>&1 &
 server_pid=$!
 for _ in $(seq 1 200); do

@@ -103,6 +103,7 @@ public class PayoutTests
         Round.Popup.OnOkClick();
         Play.Seconds(3);
         Assert.Equal(37, PlayerPrefs.GetInt("Coins"));
+        Assert.Equal("37", Round.Text(panel, "totalCoinText"));
         Assert.False(Round.Field<GameObject>(panel, "doubleCoinButton").activeSelf);
 
         Assert.False(Round.Field<GameObject>(Payout(10), "doubleCoinButton").activeSelf);

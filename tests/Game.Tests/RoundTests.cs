@@ -341,9 +341,10 @@ public class RoundTests
         Assert.Equal(bought ? type : FriendBoosterType.None, Round.Player.PlayerHealth == 3 ? FriendBoosterType.MoreHealth : Round.Game.IsDoubleCoin ? FriendBoosterType.MoreCoins
             : Round.Game.HasShield ? FriendBoosterType.Shield : Singleton<SkyDragonPanel>.Instance.skyDragonButton.interactable ? FriendBoosterType.FullPower : FriendBoosterType.None);
 
-        booster.IsOnCooldown = false;
+        Play.Seconds(type == FriendBoosterType.MoreCoins ? 61 : 1.1f);   // cooled down; More Coins lasts 60 s
+        Assert.False(Round.Game.IsDoubleCoin);
         booster.boosterButton.onClick.Invoke();
-        Assert.Equal(type == FriendBoosterType.MoreCoins && bought ? 0 : left, Round.Data.Coin); // nothing more to give
+        Assert.Equal(type == FriendBoosterType.MoreCoins && bought ? 0 : left, Round.Data.Coin); // the others have nothing more to give
     }
 
     // Job 5: Escape pauses the round; Escape again counts 3 seconds down and goes on; the pause

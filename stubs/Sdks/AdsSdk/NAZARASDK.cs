@@ -1,4 +1,4 @@
-// Stand-in for the Nazara SDK's Unity facade (BeltarixUnityWrapper.NAZARASDK), which on a device calls
+// Stand-in for the ads and analytics SDK's engine facade (BeltarixUnityWrapper.NAZARASDK), which on a device calls
 // the Java SDK. Here the permission and API-init observers are answered with success, mediation ads
 // are ready once initialized and complete through the game's VideoCallback/InterstitialCallback one
 // frame after being shown, analytics events are written to the log, and cross promotion, exit ads,

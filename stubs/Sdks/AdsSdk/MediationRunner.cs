@@ -1,4 +1,4 @@
-// Part of the Nazara SDK stand-in (NAZARASDK.Mediation): a hidden engine object that keeps the ad
+// Part of the ads and analytics SDK stand-in (NAZARASDK.Mediation): a hidden engine object that keeps the ad
 // callbacks given to Mediation.init and answers a shown ad through them on the next frame, as the
 // Java SDK would call back once the ad was watched. It goes with the engine's objects, so after the
 // engine is reset no ad is ready until Mediation.init runs again.
