@@ -163,7 +163,7 @@ public class ATSampleFlowHelper {
             if (ssr != null) {
                 currentMatch.score = ssr.score;
                 currentMatch.lastScore = score;
-                currentMatch.lastScoreDate = DateTime.UtcNow.Millisecond;
+                currentMatch.lastScoreDate = DateTime.UtcNow.ToTimestamp();
                 onComplete();
             } else {
                 onFail();
@@ -544,7 +544,7 @@ public class CachedMatchDetails : GetMatchDetailsResponse {
     public bool hasEnteredMatch;
 
     public bool isValid {
-        get { return (attemptsRemaining > 0 && canEnter || hasEnteredMatch) && !(DateTime.UtcNow.Millisecond > tournamentDetails.dateEnd); }
+        get { return (attemptsRemaining > 0 && canEnter || hasEnteredMatch) && !(DateTime.UtcNow.ToTimestamp() > tournamentDetails.dateEnd); }
     }
 }
 

@@ -2,7 +2,7 @@
  * Runs the sky dragon special attack. Awake finds the object tagged SkyDragon, caches its
  * transform and behaviour, and calls Disable on it. Initialize resets the power type, state and
  * IsFullPower. The parameterless SetSkyDragonPower maps the equipped dragon item code to a power
- * type and hands it to the overload. The overload activates the dragon, plays the attack sound,
+ * type and hands it to the overload. The overload activates the dragon, keeps the type, plays the attack sound,
  * sets the animator bool named after the type and spawns the attack particle at the player. While
  * the dragon is active, Update derives PowerOn or PowerOff from the animator's layer-0 state.
  */
@@ -118,6 +118,7 @@ public class SkyDragonPowerManager : Manager<SkyDragonPowerManager>
         // after SkyDragon becomes inactive again.
         if (!SkyDragon.activeInHierarchy) {
 			SkyDragon.SetActive(true);
+			this.skyDragonPowerType = skyDragonPowerType;
 			switch (skyDragonPowerType) {
 				case SkyDragonPowerType.TailSwipe:
 					MasterAudio.PlaySoundAndForget("skydragon_attack_tailswipe");

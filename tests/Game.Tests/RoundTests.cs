@@ -299,7 +299,7 @@ public class RoundTests
         Assert.Equal(2, Round.Data.gameResult.score.amount);
     }
 
-    // The equipped dragon picks the power: the animator flag of that name.
+    // The equipped dragon picks the power: the animator flag of that name, and the type enemies read.
     [Theory]
     [InlineData("", "TailSwipe")]
     [InlineData("dragonroar", "Roar")]
@@ -311,6 +311,7 @@ public class RoundTests
         Round.Start();
         Manager<SkyDragonPowerManager>.Instance.SetSkyDragonPower();
         Assert.True(GameObject.FindGameObjectWithTag("SkyDragon").GetComponent<Animator>().GetBool(flag));
+        Assert.Equal(flag, Manager<SkyDragonPowerManager>.Instance.skyDragonPowerType.ToString());
     }
 
     // Friend boosters cost coins and cool down; each works only when it changes something, and

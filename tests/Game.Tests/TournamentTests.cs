@@ -226,6 +226,17 @@ public class TournamentTests
         }
     }
 
+    [Theory]
+    [InlineData(1, 1, true)]
+    [InlineData(0, 1, false)]
+    [InlineData(1, -1, false)]
+    public void ACachedMatchIsPlayableWhileAttemptsAndTheTournamentLast(int attempts, int endInHours, bool valid)
+    {
+        var match = new CachedMatchDetails { attemptsRemaining = attempts, canEnter = true,
+            tournamentDetails = new GetMatchDetailsResponse_TournamentDetails { dateEnd = System.DateTime.UtcNow.AddHours(endInHours).ToTimestamp() } };
+        Assert.Equal(valid, match.isValid);
+    }
+
     [Fact]
     public void NoAttemptLeftKeepsThePlayerOnTheTournamentScreen()
     {
