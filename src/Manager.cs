@@ -23,12 +23,4 @@ public abstract class Manager<T> : MonoBehaviour where T : Manager<T>
             return instance;
         }
     }
-
-    private void OnDestroy()
-    {
-        if (instance == this)
-        {
-            instance = null;
-        }
-    }
 }

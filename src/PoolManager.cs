@@ -49,23 +49,7 @@ public class PoolManager : Manager<PoolManager>
     /// </summary>
     public GameObject ReuseObject(GameObject prefab, Vector3 position, Quaternion rotation)
     {
-        if (prefab == null)
-        {
-            Debug.LogError("PoolManager.ReuseObject: no prefab");
-            return null;
-        }
-
-        GameObject copy = TakeCopy(GetPool(prefab));
-        copy.transform.position = position;
-        copy.transform.rotation = rotation;
-        copy.SetActive(true);
-
-        PoolObject poolObject = copy.GetComponent<PoolObject>();
-        if (poolObject != null)
-        {
-            poolObject.OnObjectReuse();
-        }
-        return copy;
+        return Reuse(prefab, position, rotation, false);
     }
 
     /// <summary>
@@ -76,15 +60,24 @@ public class PoolManager : Manager<PoolManager>
     /// </summary>
     public GameObject ReuseEnemyObject(GameObject prefab, Vector3 position, Quaternion rotation)
     {
+        return Reuse(prefab, position, rotation, true);
+    }
+
+    private GameObject Reuse(GameObject prefab, Vector3 position, Quaternion rotation, bool enemy)
+    {
         if (prefab == null)
         {
-            Debug.LogError("PoolManager.ReuseEnemyObject: no prefab");
+            Debug.LogError(enemy ? "PoolManager.ReuseEnemyObject: no prefab" : "PoolManager.ReuseObject: no prefab");
             return null;
         }
 
         GameObject copy = TakeCopy(GetPool(prefab));
         copy.transform.position = position;
         copy.transform.rotation = rotation;
+        if (!enemy)
+        {
+            copy.SetActive(true);
+        }
 
         PoolObject poolObject = copy.GetComponent<PoolObject>();
         if (poolObject != null)
@@ -92,7 +85,10 @@ public class PoolManager : Manager<PoolManager>
             poolObject.OnObjectReuse();
         }
 
-        copy.SetActive(true);
+        if (enemy)
+        {
+            copy.SetActive(true);
+        }
         return copy;
     }
 

@@ -25,19 +25,13 @@ namespace UnityEngine
             else if (methodName == "show" && className == "android.widget.Toast") Debug.Log("Android toast: " + text);
         }
         public ReturnType Call<ReturnType>(string methodName, params object[] args) { return Answer<ReturnType>(); }
-        public void CallStatic(string methodName, params object[] args) { }
         public ReturnType CallStatic<ReturnType>(string methodName, params object[] args)
         {
             if (className == "android.widget.Toast" && methodName == "makeText" && args.Length == 3 && typeof(ReturnType) == typeof(AndroidJavaObject))
                 return (ReturnType)(object)new AndroidJavaObject(className) { text = args[1] is AndroidJavaObject ? ((AndroidJavaObject)args[1]).text : args[1] };
             return Answer<ReturnType>();
         }
-        public FieldType Get<FieldType>(string fieldName) { return Answer<FieldType>(); }
         public FieldType GetStatic<FieldType>(string fieldName) { return Answer<FieldType>(); }
-        public void Set<FieldType>(string fieldName, FieldType val) { }
-        public void SetStatic<FieldType>(string fieldName, FieldType val) { }
-        public IntPtr GetRawObject() { return IntPtr.Zero; }
-        public IntPtr GetRawClass() { return IntPtr.Zero; }
         public void Dispose() { }
         public override string ToString() { return className; }
 

@@ -18,16 +18,11 @@ namespace UnityEngine
     public struct AnimatorStateInfo
     {
         public bool IsName(string name) { return false; }
-        public bool IsTag(string tag) { return false; }
-        public float normalizedTime { get { return 0f; } }
-        public float length { get { return 0f; } }
     }
 
     public struct AnimatorTransitionInfo
     {
-        public bool IsName(string name) { return false; }
         public bool IsUserName(string name) { return false; }
-        public float normalizedTime { get { return 0f; } }
     }
 
     public class Animator : Behaviour
@@ -35,8 +30,6 @@ namespace UnityEngine
         sealed class Param { public AnimatorControllerParameterType type; public float f; public int i; public bool b; }
         readonly List<string> order = new List<string>();
         readonly Dictionary<string, Param> values = new Dictionary<string, Param>();
-
-        public float speed { get; set; } = 1f;
 
         Param Slot(string name, AnimatorControllerParameterType type)
         {
@@ -48,13 +41,11 @@ namespace UnityEngine
         Param Find(string name) { Param p; return name != null && values.TryGetValue(name, out p) ? p : null; }
 
         public void SetTrigger(string name) { Slot(name, AnimatorControllerParameterType.Trigger).b = true; }
-        public void ResetTrigger(string name) { Slot(name, AnimatorControllerParameterType.Trigger).b = false; }
         public void SetBool(string name, bool value) { Slot(name, AnimatorControllerParameterType.Bool).b = value; }
         public void SetFloat(string name, float value) { Slot(name, AnimatorControllerParameterType.Float).f = value; }
         public void SetInteger(string name, int value) { Slot(name, AnimatorControllerParameterType.Int).i = value; }
         public bool GetBool(string name) { Param p = Find(name); return p != null && p.b; }
         public float GetFloat(string name) { Param p = Find(name); return p == null ? 0f : p.f; }
-        public int GetInteger(string name) { Param p = Find(name); return p == null ? 0 : p.i; }
 
         public AnimatorControllerParameter[] parameters
         {
@@ -75,11 +66,7 @@ namespace UnityEngine
 
     public abstract class StateMachineBehaviour : ScriptableObject
     {
-        public virtual void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
-        public virtual void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
         public virtual void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
-        public virtual void OnStateMove(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
-        public virtual void OnStateIK(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
         public virtual void OnStateMachineEnter(Animator animator, int stateMachinePathHash) { }
         public virtual void OnStateMachineExit(Animator animator, int stateMachinePathHash) { }
     }
@@ -88,8 +75,6 @@ namespace UnityEngine
     public struct Keyframe
     {
         [SerializeField] float m_Time, m_Value, m_InTangent, m_OutTangent;
-        public Keyframe(float time, float value) : this(time, value, 0f, 0f) { }
-        public Keyframe(float time, float value, float inTangent, float outTangent) { m_Time = time; m_Value = value; m_InTangent = inTangent; m_OutTangent = outTangent; }
         public float time { get { return m_Time; } set { m_Time = value; } }
         public float value { get { return m_Value; } set { m_Value = value; } }
         public float inTangent { get { return m_InTangent; } set { m_InTangent = value; } }
@@ -100,16 +85,6 @@ namespace UnityEngine
     public class AnimationCurve
     {
         [SerializeField] Keyframe[] m_Curve = new Keyframe[0];
-        public AnimationCurve() { }
-        public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
-
-        public Keyframe[] keys
-        {
-            get { return (Keyframe[])(m_Curve ?? new Keyframe[0]).Clone(); }
-            set { var k = (Keyframe[])(value ?? new Keyframe[0]).Clone(); Array.Sort(k, (a, b) => a.time.CompareTo(b.time)); m_Curve = k; }
-        }
-        public int length { get { return m_Curve == null ? 0 : m_Curve.Length; } }
-        public Keyframe this[int index] { get { return m_Curve[index]; } }
 
         // No keys: 0. Before the first / after the last key: that key's value. Between keys: cubic Hermite
         // with the keys' tangents (a key made from time and value alone has flat tangents).

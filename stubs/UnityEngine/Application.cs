@@ -1,20 +1,19 @@
 // Stand-in for the engine's Application, Debug, Input, Screen, SystemInfo, Handheld, LayerMask and
 // their enums, as seen on an Android device with no renderer.
 using System;
-using System.Collections.Generic;
 using System.IO;
 
 namespace UnityEngine
 {
     public enum RuntimePlatform
     {
-        OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8,
-        Android = 11, LinuxPlayer = 13, LinuxEditor = 16, WebGLPlayer = 17
+        OSXPlayer = 1, IPhonePlayer = 8,
+        Android = 11
     }
 
-    public enum LogType { Error = 0, Assert = 1, Warning = 2, Log = 3, Exception = 4 }
+    public enum LogType { Error = 0, Warning = 2, Log = 3, Exception = 4 }
 
-    public enum NetworkReachability { NotReachable = 0, ReachableViaCarrierDataNetwork = 1, ReachableViaLocalAreaNetwork = 2 }
+    public enum NetworkReachability { NotReachable = 0, ReachableViaLocalAreaNetwork = 2 }
 
     public static class Application
     {
@@ -27,21 +26,7 @@ namespace UnityEngine
 
         public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
         public static string version { get { return "1.0.0"; } }
-        public static string identifier { get { return "com.example.superbheem"; } }
-        public static bool isEditor { get { return false; } }
-        public static bool isPlaying { get { return true; } }
-        public static bool isMobilePlatform { get { return true; } }
-        public static bool isFocused { get { return true; } }
-        public static int targetFrameRate { get; set; } = -1;
-        public static bool runInBackground { get; set; }
-        public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
         public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
-
-        // The stand-in device's data folder: env GAME_DATA_DIR, else ~/.local/share/game-standin.
-        public static string persistentDataPath { get { return DataDir(); } }
-        public static string temporaryCachePath { get { return Path.Combine(Path.GetTempPath(), "game-standin-cache"); } }
-        public static string dataPath { get { return AppContext.BaseDirectory; } }
-        public static string streamingAssetsPath { get { return Path.Combine(AppContext.BaseDirectory, "StreamingAssets"); } }
 
         internal static string DataDir() { return PlayerPrefs.DataDirectory; }
 
@@ -85,38 +70,21 @@ namespace UnityEngine
         internal static void ResetState() { SystemInfo.ResetState(); }
     }
 
-    public enum SystemLanguage { English = 10, Hindi = 43, Unknown = 42 }
-
     // One line to standard output per message; each also raises Application.logMessageReceived.
     // Set env GAME_LOG_STACKTRACE=1 to get exception stack traces on standard error.
     public static class Debug
     {
         static readonly object gate = new object();
 
-        public static bool isDebugBuild { get { return false; } }
-
         public static void Log(object message) { Write(LogType.Log, Text(message), ""); }
-        public static void Log(object message, Object context) { Log(message); }
-        public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
         public static void LogWarning(object message) { Write(LogType.Warning, Text(message), ""); }
-        public static void LogWarning(object message, Object context) { LogWarning(message); }
-        public static void LogWarningFormat(string format, params object[] args) { LogWarning(string.Format(format, args)); }
         public static void LogError(object message) { Write(LogType.Error, Text(message), ""); }
-        public static void LogError(object message, Object context) { LogError(message); }
-        public static void LogErrorFormat(string format, params object[] args) { LogError(string.Format(format, args)); }
         public static void LogException(Exception exception) { LogException(exception, null); }
         public static void LogException(Exception exception, Object context)
         {
             if (exception == null) return;
             Write(LogType.Exception, exception.GetType().Name + ": " + exception.Message, exception.StackTrace ?? "");
         }
-        public static void LogAssertion(object message) { Write(LogType.Assert, Text(message), ""); }
-        public static void Assert(bool condition) { if (!condition) LogAssertion("Assertion failed"); }
-        public static void Assert(bool condition, object message) { if (!condition) LogAssertion(message); }
-        public static void DrawLine(Vector3 start, Vector3 end) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
-        public static void DrawRay(Vector3 start, Vector3 dir) { }
-        public static void Break() { }
 
         static string Text(object message) { return message == null ? "Null" : message.ToString(); }
 
@@ -153,31 +121,13 @@ namespace UnityEngine
     public static class Input
     {
         public static bool GetKeyDown(KeyCode key) { return Engine.frameKeys.Contains(key); }
-        public static bool GetKey(KeyCode key) { return Engine.frameKeys.Contains(key); }
-        public static bool GetKeyUp(KeyCode key) { return false; }
-        public static bool anyKeyDown { get { return Engine.frameKeys.Count > 0; } }
-        public static bool anyKey { get { return Engine.frameKeys.Count > 0; } }
-        public static bool GetMouseButtonDown(int button) { return false; }
-        public static bool GetMouseButton(int button) { return false; }
-        public static bool GetMouseButtonUp(int button) { return false; }
-        public static Vector3 mousePosition { get { return Vector3.zero; } }
-        public static int touchCount { get { return 0; } }
-        public static bool multiTouchEnabled { get; set; } = true;
     }
 
     public static class Screen
     {
         public static int width { get { return 1080; } }
         public static int height { get { return 1920; } }
-        public static float dpi { get { return 420f; } }
-        public static int sleepTimeout { get; set; } = -2;
-        public static bool fullScreen { get; set; } = true;
-        public static ScreenOrientation orientation { get; set; } = ScreenOrientation.Portrait;
     }
-
-    public enum ScreenOrientation { Unknown = 0, Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, AutoRotation = 5 }
-
-    public static class SleepTimeout { public const int NeverSleep = -1; public const int SystemSetting = -2; }
 
     public static class SystemInfo
     {
@@ -204,44 +154,24 @@ namespace UnityEngine
                 return id;
             }
         }
-        public static string deviceModel { get { return "Stand-in Android Device"; } }
-        public static string deviceName { get { return "stand-in"; } }
-        public static string operatingSystem { get { return "Android OS 10 / API-29"; } }
-        public static int systemMemorySize { get { return 4096; } }
-        public static DeviceType deviceType { get { return DeviceType.Handheld; } }
 
         internal static void ResetState() { cachedDir = null; cachedId = null; }
     }
-
-    public enum DeviceType { Unknown = 0, Handheld = 1, Console = 2, Desktop = 3 }
 
     public static class Handheld
     {
         public static void StartActivityIndicator() { }
         public static void StopActivityIndicator() { }
-        public static void Vibrate() { }
     }
 
     public struct LayerMask
     {
         static readonly string[] names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI" };
-        int mask;
-
-        public int value { get { return mask; } set { mask = value; } }
-        public static implicit operator int(LayerMask m) { return m.mask; }
-        public static implicit operator LayerMask(int i) { return new LayerMask { mask = i }; }
 
         public static int NameToLayer(string layerName)
         {
             if (string.IsNullOrEmpty(layerName)) return -1;
             return Array.IndexOf(names, layerName);
-        }
-        public static string LayerToName(int layer) { return layer >= 0 && layer < names.Length ? names[layer] : ""; }
-        public static int GetMask(params string[] layerNames)
-        {
-            int m = 0;
-            foreach (string n in layerNames) { int l = NameToLayer(n); if (l >= 0) m |= 1 << l; }
-            return m;
         }
     }
 }

@@ -1,5 +1,5 @@
 // Stand-in for the engine's coroutine types: Coroutine, YieldInstruction, WaitForSeconds,
-// WaitForSecondsRealtime, WaitUntil, WaitWhile, CustomYieldInstruction and AsyncOperation.
+// WaitForSecondsRealtime, WaitUntil, CustomYieldInstruction and AsyncOperation.
 // The scheduler that resumes them is in Engine.cs.
 using System;
 using System.Collections;
@@ -13,8 +13,6 @@ namespace UnityEngine
     public sealed class Coroutine : YieldInstruction
     {
         internal MonoBehaviour owner;
-        internal IEnumerator root;
-        internal string methodName;
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal bool done;
         internal int waitFrame;          // resume no earlier than the frame after this one
@@ -30,9 +28,6 @@ namespace UnityEngine
         internal readonly float seconds;
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
-
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
 
     // A yield instruction checked every frame: the coroutine waits while keepWaiting is true.
     public abstract class CustomYieldInstruction : IEnumerator
@@ -68,13 +63,6 @@ namespace UnityEngine
         public override bool keepWaiting { get { return !predicate(); } }
     }
 
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-        public WaitWhile(Func<bool> predicate) { this.predicate = predicate; }
-        public override bool keepWaiting { get { return predicate(); } }
-    }
-
     // An asynchronous operation (scene load, web request). Derived classes or the engine complete
     // it with Complete(); a coroutine yielding it resumes once isDone.
     public class AsyncOperation : YieldInstruction
@@ -85,31 +73,17 @@ namespace UnityEngine
 
         public virtual bool isDone { get { return done; } }
         public float progress { get { return done ? 1f : progressValue; } protected internal set { progressValue = value; } }
-        public int priority { get; set; }
         public bool allowSceneActivation
         {
             get { return allowActivation; }
             set { allowActivation = value; }
         }
-        public event Action<AsyncOperation> completed
-        {
-            add { if (done) value(this); else completedHandlers += value; }
-            remove { completedHandlers -= value; }
-        }
-        Action<AsyncOperation> completedHandlers;
 
         protected internal void Complete()
         {
             if (done) return;
             done = true;
             progressValue = 1f;
-            Action<AsyncOperation> handlers = completedHandlers;
-            completedHandlers = null;
-            if (handlers != null)
-            {
-                try { handlers(this); }
-                catch (Exception e) { Debug.LogException(e); }
-            }
         }
     }
 }

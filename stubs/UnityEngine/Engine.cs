@@ -227,7 +227,7 @@ namespace UnityEngine
                     if (b.destroyed || b.started || !b.live) continue;
                     b.started = true;
                     IEnumerator routine = Send(b, "Start") as IEnumerator;
-                    if (routine != null && !b.destroyed && b.go.activeInHierarchy) StartCoroutine((MonoBehaviour)b, routine, "Start");
+                    if (routine != null && !b.destroyed && b.go.activeInHierarchy) StartCoroutine((MonoBehaviour)b, routine);
                 }
             }
         }
@@ -333,9 +333,9 @@ namespace UnityEngine
 
         // ---- coroutines ----
 
-        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
+        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
-            Coroutine c = new Coroutine { owner = owner, root = routine, methodName = methodName };
+            Coroutine c = new Coroutine { owner = owner };
             c.stack.Push(routine);
             owner.coroutines.Add(c);
             coroutines.Add(c);

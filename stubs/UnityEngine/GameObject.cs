@@ -17,10 +17,6 @@ namespace UnityEngine
 
         public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, Engine.CreatingAssets > 0) { }
-        public GameObject(string name, params Type[] components) : this(name)
-        {
-            foreach (Type t in components) AddComponent(t);
-        }
         internal GameObject(string name, bool asset)
         {
             this.name = name;
@@ -41,7 +37,6 @@ namespace UnityEngine
             set { tagValue = string.IsNullOrEmpty(value) ? "Untagged" : value; }
         }
         public bool CompareTag(string tag) { return tagValue == tag; }
-        public Scene scene { get { return new Scene(sceneData); } }
 
         public bool activeSelf { get { return activeSelfValue; } }
         public bool activeInHierarchy
@@ -53,7 +48,6 @@ namespace UnityEngine
                 return p == null || p.gameObject.activeInHierarchy;
             }
         }
-        public bool isStatic { get; set; }
 
         // Activation runs Awake (first time), OnEnable / OnDisable on the affected components.
         public void SetActive(bool value)
@@ -80,32 +74,15 @@ namespace UnityEngine
             if (c == null && !destroyed && Serializer.IsAutoAddType(type)) c = AddComponent(type);
             return c;
         }
-        public Component GetComponent(string type)
-        {
-            foreach (Component c in components) if (c.GetType().Name == type || c.GetType().FullName == type) return c;
-            return null;
-        }
-        public bool TryGetComponent<T>(out T component)
-        {
-            component = (T)(object)FindComponent(typeof(T));
-            return component != null;
-        }
         public T[] GetComponents<T>()
         {
             List<T> list = new List<T>();
             foreach (Component c in components) if (c is T) list.Add((T)(object)c);
             return list.ToArray();
         }
-        public Component[] GetComponents(Type type)
-        {
-            List<Component> list = new List<Component>();
-            foreach (Component c in components) if (type.IsInstanceOfType(c)) list.Add(c);
-            return list.ToArray();
-        }
 
         public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
         public T GetComponentInChildren<T>(bool includeInactive) { return (T)(object)GetComponentInChildren(typeof(T), includeInactive); }
-        public Component GetComponentInChildren(Type type) { return GetComponentInChildren(type, false); }
         public Component GetComponentInChildren(Type type, bool includeInactive)
         {
             Component c = FindInChildren(type, includeInactive);
@@ -120,12 +97,7 @@ namespace UnityEngine
             foreach (Component c in Collect(typeof(T), includeInactive)) list.Add((T)(object)c);
             return list.ToArray();
         }
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
-        {
-            return new List<Component>(Collect(type, includeInactive)).ToArray();
-        }
 
-        public T GetComponentInParent<T>() { return GetComponentInParent<T>(false); }
         public T GetComponentInParent<T>(bool includeInactive) { return (T)(object)GetComponentInParent(typeof(T), includeInactive); }
         public Component GetComponentInParent(Type type, bool includeInactive = false)
         {
@@ -136,16 +108,6 @@ namespace UnityEngine
                 if (c != null) return c;
             }
             return null;
-        }
-        public T[] GetComponentsInParent<T>(bool includeInactive = false)
-        {
-            List<T> list = new List<T>();
-            for (Transform t = rectTransform; t != null; t = t.parent)
-            {
-                if (!includeInactive && !t.gameObject.activeInHierarchy) continue;
-                list.AddRange(t.gameObject.GetComponents<T>());
-            }
-            return list.ToArray();
         }
 
         internal Component FindComponent(Type type)
@@ -187,18 +149,6 @@ namespace UnityEngine
         public static GameObject FindGameObjectWithTag(string tag)
         {
             foreach (GameObject go in Engine.SceneObjects(false)) if (go.tagValue == tag) return go;
-            return null;
-        }
-        public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            List<GameObject> list = new List<GameObject>();
-            foreach (GameObject go in Engine.SceneObjects(false)) if (go.tagValue == tag) list.Add(go);
-            return list.ToArray();
-        }
-        public static GameObject Find(string name)
-        {
-            foreach (GameObject go in Engine.SceneObjects(false)) if (go.name == name) return go;
             return null;
         }
 

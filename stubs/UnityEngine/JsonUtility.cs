@@ -55,13 +55,6 @@ namespace UnityEngine
             return target;
         }
 
-        public static void FromJsonOverwrite(string json, object objectToOverwrite)
-        {
-            if (string.IsNullOrEmpty(json)) return;
-            if (objectToOverwrite == null) throw new ArgumentNullException(nameof(objectToOverwrite));
-            Fill(Parse(json), objectToOverwrite);
-        }
-
         static JObject Parse(string json)
         {
             JToken token;
@@ -118,7 +111,7 @@ namespace UnityEngine
                 || t == typeof(long) || t == typeof(uint) || t == typeof(ulong) || t == typeof(short) || t == typeof(ushort)
                 || t == typeof(byte) || t == typeof(sbyte) || t.IsEnum;
         }
-        static bool IsList(Type t) { return t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>); }
+        internal static bool IsList(Type t) { return t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>); }
         internal static Type ElementType(Type t) { return t.IsArray ? t.GetElementType() : IsList(t) ? t.GetGenericArguments()[0] : null; }
 
         // A class or struct the serializer writes as a JSON object (any such type at the top level).

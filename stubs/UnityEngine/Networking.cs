@@ -16,9 +16,7 @@ namespace UnityEngine.Networking
     public class UploadHandler : IDisposable
     {
         internal byte[] payload;
-        public byte[] data { get { return payload; } }
         public string contentType { get; set; }
-        public float progress { get; internal set; }
         public void Dispose() { }
     }
 
@@ -32,7 +30,6 @@ namespace UnityEngine.Networking
         internal byte[] received;
         internal Encoding encoding;
         public bool isDone { get; internal set; }
-        public byte[] data { get { return received; } }
         public string text { get { return received == null ? string.Empty : (encoding ?? Encoding.UTF8).GetString(received); } }
         public void Dispose() { }
     }
@@ -48,7 +45,7 @@ namespace UnityEngine.Networking
 
     public class UnityWebRequest : IDisposable
     {
-        public const string kHttpVerbGET = "GET", kHttpVerbHEAD = "HEAD", kHttpVerbPOST = "POST", kHttpVerbPUT = "PUT", kHttpVerbCREATE = "CREATE", kHttpVerbDELETE = "DELETE";
+        public const string kHttpVerbGET = "GET", kHttpVerbPOST = "POST", kHttpVerbPUT = "PUT";
 
         static readonly HttpClient client = new HttpClient(new SocketsHttpHandler
         {
@@ -67,9 +64,6 @@ namespace UnityEngine.Networking
         volatile bool aborted;
         Dictionary<string, string> responseHeaders;
 
-        public UnityWebRequest() { method = kHttpVerbGET; }
-        public UnityWebRequest(string url) : this() { this.url = url; }
-        public UnityWebRequest(string url, string method) { this.url = url; this.method = method; }
         public UnityWebRequest(string url, string method, DownloadHandler downloadHandler, UploadHandler uploadHandler)
         {
             this.url = url; this.method = method; download = downloadHandler; upload = uploadHandler;
@@ -85,7 +79,6 @@ namespace UnityEngine.Networking
             return new UnityWebRequest(uri, kHttpVerbPOST, new DownloadHandlerBuffer(), up);
         }
         public static UnityWebRequest Put(string uri, byte[] bodyData) { return new UnityWebRequest(uri, kHttpVerbPUT, new DownloadHandlerBuffer(), new UploadHandlerRaw(bodyData)); }
-        public static UnityWebRequest Put(string uri, string bodyData) { return Put(uri, Encoding.UTF8.GetBytes(bodyData ?? string.Empty)); }
 
         public string url { get; set; }
         public string method { get; set; }
@@ -102,8 +95,6 @@ namespace UnityEngine.Networking
         public string error { get; private set; }
         public long responseCode { get; private set; }
         public ulong downloadedBytes { get; private set; }
-        public float downloadProgress { get { return IsFinished ? 1f : (task == null ? -1f : 0f); } }
-        public float uploadProgress { get { return IsFinished ? 1f : (task == null ? -1f : 0f); } }
 
         void NotSent() { if (task != null) throw new InvalidOperationException("UnityWebRequest has already been sent; its properties cannot be changed"); }
 
@@ -114,9 +105,6 @@ namespace UnityEngine.Networking
             NotSent();
             headers[name] = value;
         }
-        public string GetRequestHeader(string name) { string v; return headers.TryGetValue(name, out v) ? v : null; }
-        public string GetResponseHeader(string name) { string v; return responseHeaders != null && responseHeaders.TryGetValue(name, out v) ? v : null; }
-        public Dictionary<string, string> GetResponseHeaders() { return responseHeaders; }
 
         public UnityWebRequestAsyncOperation SendWebRequest()
         {
@@ -156,13 +144,6 @@ namespace UnityEngine.Networking
             IsFinished = true;
             lock (pending) pending.Remove(this);
             operation.Done();
-        }
-
-        public void Abort()
-        {
-            if (task == null || IsFinished) return;
-            aborted = true;
-            cancel.Cancel();
         }
 
         public void Dispose()
@@ -248,12 +229,6 @@ namespace UnityEngine
     {
         readonly Networking.UnityWebRequest request;
 
-        public WWW(string url)
-        {
-            request = Networking.UnityWebRequest.Get(url);
-            request.SendWebRequest();
-        }
-        public WWW(string url, byte[] postData) : this(url, postData, null) { }
         public WWW(string url, byte[] postData, Dictionary<string, string> headers)
         {
             var up = postData == null ? null : new Networking.UploadHandlerRaw(postData) { contentType = "application/x-www-form-urlencoded" };
@@ -262,11 +237,9 @@ namespace UnityEngine
             request.SendWebRequest();
         }
 
-        public string url { get { return request.url; } }
         public bool isDone { get { return request.isDone; } }
         public override bool keepWaiting { get { return !request.isDone; } }
         public string text { get { return isDone ? request.downloadHandler.text : string.Empty; } }
-        public byte[] bytes { get { return isDone ? request.downloadHandler.data ?? new byte[0] : new byte[0]; } }
         public string error
         {
             get
@@ -277,7 +250,6 @@ namespace UnityEngine
                 return null;
             }
         }
-        public Dictionary<string, string> responseHeaders { get { return isDone ? request.GetResponseHeaders() ?? new Dictionary<string, string>() : new Dictionary<string, string>(); } }
         public void Dispose() { request.Dispose(); }
 
         // Query-string escaping: UTF-8 percent-encoding of all but A-Z a-z 0-9 - _ . ~, and '+' for a space

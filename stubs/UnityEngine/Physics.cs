@@ -1,7 +1,7 @@
 // Stand-in for the engine's physics, particle and rendering pieces: Rigidbody/ForceMode (forces change the
 // velocity; no simulation moves bodies), Collision, ParticleSystem (nothing drawn; alive for main.duration
-// seconds of game time after Play), Renderer/SkinnedMeshRenderer, and the assets Material, Sprite, Texture,
-// Texture2D, AudioClip as plain named placeholders.
+// seconds of game time after Play), Renderer/SkinnedMeshRenderer, and the assets Material and Sprite as plain
+// named placeholders.
 using System;
 
 namespace UnityEngine
@@ -13,7 +13,6 @@ namespace UnityEngine
         public Vector3 velocity { get; set; }
         public float mass { get; set; } = 1f;
         public bool isKinematic { get; set; }
-        public bool useGravity { get; set; } = true;
 
         // As one physics step would apply it: Force/Acceleration over fixedDeltaTime, Impulse/VelocityChange at
         // once; mass divides Force and Impulse. A kinematic body ignores forces.
@@ -35,7 +34,6 @@ namespace UnityEngine
         readonly GameObject other;
         internal Collision(GameObject other) { this.other = other; }
         public GameObject gameObject { get { return other; } }
-        public Transform transform { get { return other == null ? null : other.transform; } }
     }
 
     public class ParticleSystem : Component
@@ -50,7 +48,6 @@ namespace UnityEngine
             readonly ParticleSystem ps;
             internal MainModule(ParticleSystem ps) { this.ps = ps; }
             public float duration { get { return ps.m_Duration; } set { ps.m_Duration = value; } }
-            public bool playOnAwake { get { return ps.m_PlayOnAwake; } set { ps.m_PlayOnAwake = value; } }
         }
 
         public MainModule main { get { return new MainModule(this); } }
@@ -61,9 +58,6 @@ namespace UnityEngine
 
         public void Play() { Play(true); }
         public void Play(bool withChildren) { foreach (ParticleSystem p in Systems(withChildren)) p.Begin(); }
-        public void Stop() { Stop(true); }
-        public void Stop(bool withChildren) { foreach (ParticleSystem p in Systems(withChildren)) { p.started = true; p.playing = false; } }
-        public bool isPlaying { get { return Alive(); } }
         public bool IsAlive() { return IsAlive(true); }
         public bool IsAlive(bool withChildren)
         {
@@ -86,13 +80,7 @@ namespace UnityEngine
     public class Renderer : Component
     {
         Material[] m_Materials = new Material[0];
-        public bool enabled { get; set; } = true;
         public Material[] materials { get { return (Material[])m_Materials.Clone(); } set { m_Materials = value == null ? new Material[0] : (Material[])value.Clone(); } }
-        public Material material
-        {
-            get { return m_Materials.Length > 0 ? m_Materials[0] : null; }
-            set { if (m_Materials.Length == 0) m_Materials = new Material[1]; m_Materials[0] = value; }
-        }
     }
 
     public class SkinnedMeshRenderer : Renderer { }
@@ -100,29 +88,10 @@ namespace UnityEngine
     public class Material : Object
     {
         internal Material() { }
-        public Material(Material source) { name = source == null ? string.Empty : source.name; }
     }
 
     public class Sprite : Object
     {
         internal Sprite() { }
-    }
-
-    public class Texture : Object
-    {
-        internal Texture() { }
-        public virtual int width { get; set; }
-        public virtual int height { get; set; }
-    }
-
-    public class Texture2D : Texture
-    {
-        internal Texture2D() { }
-        public Texture2D(int width, int height) { this.width = width; this.height = height; }
-    }
-
-    public class AudioClip : Object
-    {
-        internal AudioClip() { }
     }
 }

@@ -1,6 +1,6 @@
 // Stand-in for the engine's PlayerPrefs: the values persist as JSON in <dir>/playerprefs.json, where dir is
 // env GAME_DATA_DIR if set, else $HOME/.local/share/game-standin. The file is read at first use and written on
-// every Set/DeleteKey/DeleteAll/Save. Each key holds one type; a Get of another type answers the default, as
+// every Set/DeleteKey. Each key holds one type; a Get of another type answers the default, as
 // the engine does. Reload() is a stand-in hook: it re-reads the file (after GAME_DATA_DIR changed, say).
 using System;
 using System.Collections.Generic;
@@ -100,7 +100,6 @@ namespace UnityEngine
         public static int GetInt(string key, int defaultValue) { return Get(key, defaultValue); }
         public static int GetInt(string key) { return Get(key, 0); }
         public static void SetFloat(string key, float value) { Set(key, value); }
-        public static float GetFloat(string key, float defaultValue) { return Get(key, defaultValue); }
         public static float GetFloat(string key) { return Get(key, 0f); }
         public static void SetString(string key, string value) { Set(key, value ?? string.Empty); }
         public static string GetString(string key, string defaultValue) { return Get(key, defaultValue); }
@@ -108,7 +107,5 @@ namespace UnityEngine
 
         public static bool HasKey(string key) { lock (gate) return key != null && Values.ContainsKey(key); }
         public static void DeleteKey(string key) { lock (gate) { if (key != null && Values.Remove(key)) Write(); } }
-        public static void DeleteAll() { lock (gate) { Values.Clear(); Write(); } }
-        public static void Save() { lock (gate) { if (values != null) Write(); } }
     }
 }

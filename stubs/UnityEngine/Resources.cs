@@ -56,27 +56,6 @@ namespace UnityEngine
             return Match(result, type);
         }
 
-        public static T[] LoadAll<T>(string path) where T : Object
-        {
-            List<T> list = new List<T>();
-            string prefix = Normalize(path);
-            foreach (string key in Index().Keys)
-                if (prefix.Length == 0 || key.StartsWith(prefix + "/"))
-                {
-                    T o = Load(key, typeof(T)) as T;
-                    if (o != null) list.Add(o);
-                }
-            return list.ToArray();
-        }
-
-        public static AsyncOperation UnloadUnusedAssets()
-        {
-            AsyncOperation op = new AsyncOperation();
-            op.Complete();
-            return op;
-        }
-        public static void UnloadAsset(Object assetToUnload) { }
-
         internal static void ClearCache()
         {
             cache.Clear();
@@ -230,9 +209,9 @@ namespace UnityEngine
                 string n = token.Type == JTokenType.String ? (string)token : (token is JObject ? ((JObject)token).Value<string>("name") : null);
                 return Serializer.Placeholder(t, n ?? name);
             }
-            if (t.IsArray || (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)))
+            Type et = UnityJsonResolver.ElementType(t);
+            if (et != null)
             {
-                Type et = t.IsArray ? t.GetElementType() : t.GetGenericArguments()[0];
                 List<object> items = new List<object>();
                 JArray arr = token as JArray;
                 if (arr != null) foreach (JToken e in arr) items.Add(FromToken(e, et, name, owner, ctx, depth + 1));

@@ -21,28 +21,12 @@ namespace UnityEngine.SceneManagement
     {
         readonly SceneData data;
         internal Scene(SceneData data) { this.data = data; }
-        internal SceneData Data { get { return data; } }
 
         public string name { get { return data == null ? null : data.name; } }
-        public string path { get { return data == null ? "" : "Assets/Scenes/" + data.name + ".unity"; } }
-        public int buildIndex { get { return data == null ? -1 : data.buildIndex; } }
-        public bool isLoaded { get { return data != null && data.loaded; } }
         public int handle { get { return data == null ? 0 : data.handle; } }
-        public int rootCount { get { return GetRootGameObjects().Length; } }
-        public bool IsValid() { return data != null; }
-        public GameObject[] GetRootGameObjects()
-        {
-            List<GameObject> roots = new List<GameObject>();
-            if (data != null)
-                foreach (GameObject go in Engine.objects)
-                    if (!go.destroyed && go.sceneData == data && go.transform.parent == null) roots.Add(go);
-            return roots.ToArray();
-        }
         public bool Equals(Scene other) { return data == other.data; }
         public override bool Equals(object o) { return o is Scene && Equals((Scene)o); }
         public override int GetHashCode() { return handle; }
-        public static bool operator ==(Scene a, Scene b) { return a.data == b.data; }
-        public static bool operator !=(Scene a, Scene b) { return a.data != b.data; }
     }
 
     public static class SceneManager
@@ -57,21 +41,7 @@ namespace UnityEngine.SceneManagement
 
         static readonly List<PendingLoad> pending = new List<PendingLoad>();
 
-        public static int sceneCount { get { return Engine.loadedScenes.Count; } }
-        public static int sceneCountInBuildSettings { get { return Engine.Scenes.Count; } }
         public static Scene GetActiveScene() { return new Scene(Engine.ActiveScene); }
-        public static bool SetActiveScene(Scene scene)
-        {
-            if (scene.Data == null || !scene.Data.loaded) return false;
-            Engine.ActiveScene = scene.Data;
-            return true;
-        }
-        public static Scene GetSceneAt(int index) { return new Scene(Engine.loadedScenes[index]); }
-        public static Scene GetSceneByName(string name)
-        {
-            foreach (SceneData s in Engine.loadedScenes) if (s.name == name) return new Scene(s);
-            return new Scene(null);
-        }
 
         // The stand-in loads at once (the engine finishes a LoadScene call at the next frame).
         public static void LoadScene(string sceneName) { LoadScene(sceneName, LoadSceneMode.Single); }
@@ -80,10 +50,8 @@ namespace UnityEngine.SceneManagement
             if (!Known(sceneName)) return;
             Load(sceneName, mode);
         }
-        public static void LoadScene(int sceneBuildIndex) { LoadScene(NameAt(sceneBuildIndex), LoadSceneMode.Single); }
 
         // Completed on a following frame (at its start); allowSceneActivation=false holds it at 0.9.
-        public static AsyncOperation LoadSceneAsync(string sceneName) { return LoadSceneAsync(sceneName, LoadSceneMode.Single); }
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
         {
             if (!Known(sceneName)) return null;
@@ -91,23 +59,6 @@ namespace UnityEngine.SceneManagement
             op.progress = 0.9f;
             pending.Add(new PendingLoad { name = sceneName, mode = mode, operation = op, frame = Time.frameCount });
             return op;
-        }
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) { return LoadSceneAsync(NameAt(sceneBuildIndex), LoadSceneMode.Single); }
-
-        public static AsyncOperation UnloadSceneAsync(string sceneName)
-        {
-            AsyncOperation op = new AsyncOperation();
-            foreach (SceneData s in Engine.loadedScenes.ToArray())
-                if (s.name == sceneName) Unload(s);
-            op.Complete();
-            return op;
-        }
-
-        static string NameAt(int index)
-        {
-            int i = 0;
-            foreach (string key in Engine.Scenes.Keys) { if (i == index) return key; i++; }
-            return "#" + index;
         }
 
         static bool Known(string sceneName)

@@ -130,7 +130,7 @@ namespace UnityEngine
             if (t.IsPrimitive || t == typeof(string) || t.IsEnum) return true;
             if (typeof(Object).IsAssignableFrom(t)) return true;
             if (t.IsArray) return allowCollection && t.GetArrayRank() == 1 && IsSerializableType(t.GetElementType(), false);
-            if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
+            if (UnityJsonResolver.IsList(t))
                 return allowCollection && IsSerializableType(t.GetGenericArguments()[0], false);
             if (t.IsInterface || t.IsAbstract || t.IsPointer || typeof(Delegate).IsAssignableFrom(t)) return false;
             if (t.Assembly == typeof(object).Assembly) return false;
@@ -246,7 +246,7 @@ namespace UnityEngine
             if (ft == typeof(string)) return "";
             if (ctx.plainOnly && typeof(Object).IsAssignableFrom(ft)) return null;
             if (ft.IsArray) return Array.CreateInstance(ft.GetElementType(), 0);
-            if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(ft);
+            if (UnityJsonResolver.IsList(ft)) return Activator.CreateInstance(ft);
             if (ft == typeof(GameObject)) return ChildOf(owner, name);
             if (ft == typeof(Transform) || ft == typeof(RectTransform)) return ChildOf(owner, name).transform;
             if (typeof(Component).IsAssignableFrom(ft)) return MakeComponent(ft, name, owner, ctx, depth);
@@ -455,7 +455,7 @@ namespace UnityEngine
                 for (int i = 0; i < arr.Length; i++) { bool s; copy.SetValue(CopyValue(arr.GetValue(i), map, depth + 1, out s), i); }
                 return copy;
             }
-            if (vt.IsGenericType && vt.GetGenericTypeDefinition() == typeof(List<>))
+            if (UnityJsonResolver.IsList(vt))
             {
                 if (typeof(Delegate).IsAssignableFrom(vt.GetGenericArguments()[0])) { skip = true; return null; }
                 IList list = (IList)Activator.CreateInstance(vt);

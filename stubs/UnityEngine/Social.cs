@@ -50,7 +50,6 @@ namespace UnityEngine
         static ISocialPlatform active;
         public static ISocialPlatform Active { get { return active ?? (active = new Local()); } set { active = value; } }
         public static ILocalUser localUser { get { return Active.localUser; } }
-        public static void ShowAchievementsUI() { Active.ShowAchievementsUI(); }
         public static void ShowLeaderboardUI() { Active.ShowLeaderboardUI(); }
         internal static void Reset() { active = null; }
     }

@@ -22,7 +22,6 @@ namespace UnityEngine
             get { return parentValue; }
             set { SetParent(value, true); }
         }
-        public Transform root { get { Transform t = this; while (t.parentValue != null) t = t.parentValue; return t; } }
         public int childCount { get { return children.Count; } }
         public Transform GetChild(int index)
         {
@@ -30,31 +29,7 @@ namespace UnityEngine
             return children[index];
         }
         public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
-        public Transform Find(string n)
-        {
-            string[] parts = n.Split('/');
-            Transform t = this;
-            foreach (string part in parts)
-            {
-                Transform next = null;
-                foreach (Transform c in t.children) if (c.name == part) { next = c; break; }
-                if (next == null) return null;
-                t = next;
-            }
-            return t;
-        }
         public bool IsChildOf(Transform p) { for (Transform t = this; t != null; t = t.parentValue) if (t == p) return true; return false; }
-        public int GetSiblingIndex() { return parentValue == null ? 0 : parentValue.children.IndexOf(this); }
-        public void SetSiblingIndex(int index)
-        {
-            if (parentValue == null) return;
-            List<Transform> list = parentValue.children;
-            list.Remove(this);
-            list.Insert(Math.Max(0, Math.Min(index, list.Count)), this);
-        }
-        public void SetAsFirstSibling() { SetSiblingIndex(0); }
-        public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
-        public void DetachChildren() { foreach (Transform c in children.ToArray()) c.SetParent(null); }
 
         public void SetParent(Transform p) { SetParent(p, true); }
         public void SetParent(Transform p, bool worldPositionStays)
@@ -82,7 +57,6 @@ namespace UnityEngine
         public Vector3 localPosition { get { return localPositionValue; } set { localPositionValue = value; } }
         public Quaternion localRotation { get { return localRotationValue; } set { localRotationValue = value; } }
         public Vector3 localScale { get { return localScaleValue; } set { localScaleValue = value; } }
-        public Vector3 localEulerAngles { get { return localRotationValue.eulerAngles; } set { localRotationValue = Quaternion.Euler(value); } }
 
         public Vector3 position
         {
@@ -105,8 +79,6 @@ namespace UnityEngine
             }
         }
         public Vector3 forward { get { return rotation * Vector3.forward; } set { rotation = Quaternion.LookRotation(value); } }
-        public Vector3 up { get { return rotation * Vector3.up; } }
-        public Vector3 right { get { return rotation * Vector3.right; } }
 
         public Vector3 TransformPoint(Vector3 p)
         {
@@ -119,13 +91,7 @@ namespace UnityEngine
             Vector3 v = Quaternion.Inverse(rotation) * (p - position);
             return new Vector3(Div(v.x, s.x), Div(v.y, s.y), Div(v.z, s.z));
         }
-        public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-        public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
 
-        public void Translate(Vector3 translation) { position = position + rotation * translation; }
-        public void Rotate(Vector3 eulers) { localRotationValue = localRotationValue * Quaternion.Euler(eulers); }
-        public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
-        public void LookAt(Transform target) { if (target != null) LookAt(target.position); }
         public void LookAt(Vector3 worldPosition) { LookAt(worldPosition, Vector3.up); }
         public void LookAt(Vector3 worldPosition, Vector3 worldUp)
         {
@@ -152,23 +118,8 @@ namespace UnityEngine
             get { return new Vector2(localPosition.x, localPosition.y); }
             set { localPosition = new Vector3(value.x, value.y, localPosition.z); }
         }
-        public Vector2 offsetMin { get { return anchoredPosition - new Vector2(sizeDelta.x * pivot.x, sizeDelta.y * pivot.y); } }
-        public Vector2 offsetMax { get { return anchoredPosition + new Vector2(sizeDelta.x * (1f - pivot.x), sizeDelta.y * (1f - pivot.y)); } }
         // The rect in local space: size = sizeDelta (anchors are not resolved against the parent).
         public Rect rect { get { return new Rect(-pivot.x * sizeDelta.x, -pivot.y * sizeDelta.y, sizeDelta.x, sizeDelta.y); } }
-        public void SetSizeWithCurrentAnchors(Axis axis, float size)
-        {
-            sizeDelta = axis == Axis.Horizontal ? new Vector2(size, sizeDelta.y) : new Vector2(sizeDelta.x, size);
-        }
-        public void GetWorldCorners(Vector3[] corners)
-        {
-            Rect r = rect;
-            corners[0] = TransformPoint(new Vector3(r.xMin, r.yMin, 0));
-            corners[1] = TransformPoint(new Vector3(r.xMin, r.yMax, 0));
-            corners[2] = TransformPoint(new Vector3(r.xMax, r.yMax, 0));
-            corners[3] = TransformPoint(new Vector3(r.xMax, r.yMin, 0));
-        }
-        public enum Axis { Horizontal = 0, Vertical = 1 }
 
         internal void CopyRectFrom(RectTransform t)
         {
@@ -178,7 +129,6 @@ namespace UnityEngine
 
     public class UnityException : Exception
     {
-        public UnityException() { }
         public UnityException(string message) : base(message) { }
     }
 }

@@ -46,8 +46,6 @@ namespace UnityEngine.UI
 
     public abstract class MaskableGraphic : Graphic
     {
-        [SerializeField] bool m_Maskable = true;
-        public bool maskable { get { return m_Maskable; } set { m_Maskable = value; } }
     }
 
     public class Image : MaskableGraphic
@@ -74,7 +72,7 @@ namespace UnityEngine.UI
         public virtual bool IsInteractable() { return m_Interactable; }
     }
 
-    public class Button : Selectable, IPointerClickHandler
+    public class Button : Selectable
     {
         [Serializable] public class ButtonClickedEvent : UnityEvent { }
         [SerializeField] ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
@@ -130,7 +128,6 @@ namespace UnityEngine.UI
                 }
             }
         }
-        public CharacterValidation characterValidation { get { return m_CharacterValidation; } set { m_CharacterValidation = value; } }
         public bool readOnly { get { return m_ReadOnly; } set { m_ReadOnly = value; } }
         public Graphic placeholder { get { if (!m_Placeholder) m_Placeholder = UIParts.Part<Text>(this, "Placeholder"); return m_Placeholder; } set { m_Placeholder = value; } }
 
@@ -161,7 +158,7 @@ namespace UnityEngine.UI
         }
     }
 
-    public class Toggle : Selectable, IPointerClickHandler
+    public class Toggle : Selectable
     {
         [Serializable] public class ToggleEvent : UnityEvent<bool> { }
         [SerializeField] bool m_IsOn;
@@ -175,12 +172,6 @@ namespace UnityEngine.UI
             get { return m_IsOn; }
             set { if (m_IsOn == value) return; m_IsOn = value; onValueChanged.Invoke(value); }
         }
-        public virtual void OnPointerClick(PointerEventData eventData)
-        {
-            if (eventData != null && eventData.button != PointerEventData.InputButton.Left) return;
-            if (!IsActive() || !IsInteractable()) return;
-            isOn = !isOn;
-        }
     }
 
     public class Slider : Selectable
@@ -188,15 +179,13 @@ namespace UnityEngine.UI
         [Serializable] public class SliderEvent : UnityEvent<float> { }
         [SerializeField] float m_MinValue;
         [SerializeField] float m_MaxValue = 1f;
-        [SerializeField] bool m_WholeNumbers;
         [SerializeField] protected float m_Value;
         [SerializeField] SliderEvent m_OnValueChanged = new SliderEvent();
         RectTransform m_FillRect;
 
         public float minValue { get { return m_MinValue; } set { if (m_MinValue == value) return; m_MinValue = value; Set(m_Value); } }
         public float maxValue { get { return m_MaxValue; } set { if (m_MaxValue == value) return; m_MaxValue = value; Set(m_Value); } }
-        public bool wholeNumbers { get { return m_WholeNumbers; } set { if (m_WholeNumbers == value) return; m_WholeNumbers = value; Set(m_Value); } }
-        public virtual float value { get { return m_WholeNumbers ? Mathf.Round(m_Value) : m_Value; } set { Set(value); } }
+        public virtual float value { get { return m_Value; } set { Set(value); } }
         public float normalizedValue
         {
             get { return Mathf.Approximately(minValue, maxValue) ? 0f : Mathf.InverseLerp(minValue, maxValue, value); }
@@ -205,11 +194,10 @@ namespace UnityEngine.UI
         public SliderEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
         public RectTransform fillRect { get { if (!m_FillRect) m_FillRect = UIParts.Part<RectTransform>(this, "Fill"); return m_FillRect; } set { m_FillRect = value; } }
 
-        // Clamps (and rounds for whole numbers); a changed value fires onValueChanged.
+        // Clamps; a changed value fires onValueChanged.
         protected virtual void Set(float input)
         {
             float v = Mathf.Clamp(input, minValue, maxValue);
-            if (m_WholeNumbers) v = Mathf.Round(v);
             if (m_Value == v) return;
             m_Value = v;
             m_OnValueChanged.Invoke(v);
@@ -231,10 +219,8 @@ namespace UnityEngine.UI
     {
         [SerializeField] Color m_EffectColor = new Color(0f, 0f, 0f, 0.5f);
         [SerializeField] Vector2 m_EffectDistance = new Vector2(1f, -1f);
-        [SerializeField] bool m_UseGraphicAlpha = true;
         public Color effectColor { get { return m_EffectColor; } set { m_EffectColor = value; } }
         public Vector2 effectDistance { get { return m_EffectDistance; } set { m_EffectDistance = value; } }
-        public bool useGraphicAlpha { get { return m_UseGraphicAlpha; } set { m_UseGraphicAlpha = value; } }
     }
 
     public class Outline : Shadow { }
@@ -256,9 +242,7 @@ namespace UnityEngine.UI
 
     public class LayoutElement : UIBehaviour
     {
-        [SerializeField] float m_PreferredWidth = -1f;
         [SerializeField] float m_PreferredHeight = -1f;
-        public virtual float preferredWidth { get { return m_PreferredWidth; } set { m_PreferredWidth = value; } }
         public virtual float preferredHeight { get { return m_PreferredHeight; } set { m_PreferredHeight = value; } }
     }
 

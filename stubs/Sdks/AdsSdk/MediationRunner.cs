@@ -9,23 +9,13 @@ namespace BeltarixUnityWrapper
 {
     internal class MediationRunner : MonoBehaviour
     {
-        private AndroidJavaProxy videoCallback;
-        private AndroidJavaProxy interstitialCallback;
-
-        internal AndroidJavaProxy VideoCallback
-        {
-            get { return videoCallback; }
-        }
-
-        internal AndroidJavaProxy InterstitialCallback
-        {
-            get { return interstitialCallback; }
-        }
+        internal AndroidJavaProxy VideoCallback { get; private set; }
+        internal AndroidJavaProxy InterstitialCallback { get; private set; }
 
         internal void SetCallbacks(AndroidJavaProxy video, AndroidJavaProxy interstitial)
         {
-            videoCallback = video;
-            interstitialCallback = interstitial;
+            VideoCallback = video;
+            InterstitialCallback = interstitial;
         }
 
         internal void AnswerNextFrame(AndroidJavaProxy callback, params string[] events)

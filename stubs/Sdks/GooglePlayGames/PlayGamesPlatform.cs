@@ -32,13 +32,9 @@ namespace GooglePlayGames
             }
         }
 
+        // The stand-in needs no settings; Instance makes the platform on first use.
         public static void InitializeInstance(PlayGamesClientConfiguration configuration)
         {
-            if (instance != null)
-            {
-                return;
-            }
-            instance = new PlayGamesPlatform();
         }
 
         public static PlayGamesPlatform Activate()

@@ -1,5 +1,5 @@
 // Stand-in for the Google Play Games plugin's player profile (GooglePlayGames.PlayGamesUserProfile):
-// a display name, a player id and an avatar URL. The constructor is protected internal so that the
+// a display name and a player id. The constructor is protected internal so that the
 // game's in-tree GooglePlayGames.BasicApi.Multiplayer.Player (in the Game assembly) can derive from it.
 using UnityEngine.SocialPlatforms;
 
@@ -11,11 +11,9 @@ namespace GooglePlayGames
         {
             userName = displayName;
             id = playerId;
-            AvatarURL = avatarUrl;
         }
 
         public string userName { get; private set; }
         public string id { get; private set; }
-        public string AvatarURL { get; private set; }
     }
 }

@@ -1,25 +1,20 @@
 // Stand-in for the in-app purchase plugin's product types (UnityEngine.Purchasing): products, their
 // definitions and store metadata, the product collection and the purchase event. Only the store
-// stand-in and the tests (InternalsVisibleTo) can make products and purchase events.
+// stand-in can make products; no purchase event carries one, as the stand-in store completes no purchase.
 using System.Collections.Generic;
-using System.Runtime.CompilerServices;
-
-[assembly: InternalsVisibleTo("Game.Tests")]
 
 namespace UnityEngine.Purchasing
 {
     public class ProductDefinition
     {
-        internal ProductDefinition(string id, string storeSpecificId, ProductType type)
+        internal ProductDefinition(string id)
         {
             this.id = id;
-            this.storeSpecificId = storeSpecificId;
-            this.type = type;
+            storeSpecificId = id;
         }
 
         public string id { get; private set; }
         public string storeSpecificId { get; private set; }
-        public ProductType type { get; private set; }
     }
 
     public class ProductMetadata
@@ -34,18 +29,13 @@ namespace UnityEngine.Purchasing
 
     public class Product
     {
-        internal Product(ProductDefinition definition, ProductMetadata metadata, bool availableToPurchase)
-        {
-            this.definition = definition;
-            this.metadata = metadata;
-            this.availableToPurchase = availableToPurchase;
-        }
-
         // A product of the given id as the stand-in store lists it: same store-specific id, no price
         // (there is no store to quote one), available to purchase.
-        internal Product(string id, ProductType type)
-            : this(new ProductDefinition(id, id, type), new ProductMetadata(string.Empty), true)
+        internal Product(string id)
         {
+            definition = new ProductDefinition(id);
+            metadata = new ProductMetadata(string.Empty);
+            availableToPurchase = true;
         }
 
         public ProductDefinition definition { get; private set; }
@@ -82,11 +72,6 @@ namespace UnityEngine.Purchasing
 
     public class PurchaseEventArgs
     {
-        internal PurchaseEventArgs(Product purchasedProduct)
-        {
-            this.purchasedProduct = purchasedProduct;
-        }
-
         public Product purchasedProduct { get; private set; }
     }
 }

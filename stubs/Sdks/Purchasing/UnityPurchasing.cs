@@ -21,8 +21,6 @@ namespace UnityEngine.Purchasing
 
     public class ConfigurationBuilder
     {
-        private readonly List<Product> products = new List<Product>();
-
         private ConfigurationBuilder()
         {
         }
@@ -34,21 +32,18 @@ namespace UnityEngine.Purchasing
 
         public ConfigurationBuilder AddProduct(string id, ProductType type)
         {
-            foreach (Product product in products)
+            foreach (Product product in Products)
             {
                 if (product.definition.id == id)
                 {
                     return this;
                 }
             }
-            products.Add(new Product(id, type));
+            Products.Add(new Product(id));
             return this;
         }
 
-        internal List<Product> Products
-        {
-            get { return products; }
-        }
+        internal List<Product> Products { get; } = new List<Product>();
     }
 
     public static class UnityPurchasing

@@ -1,13 +1,8 @@
-// Stand-in for the Google Play Games plugin's response status (GooglePlayGames.BasicApi): positive
-// values are successes, negative ones failures (the in-tree CommonTypesUtil relies on that).
+// Stand-in for the Google Play Games plugin's response status (GooglePlayGames.BasicApi): the in-tree
+// CommonTypesUtil only names the type; no status is ever answered here.
 namespace GooglePlayGames.BasicApi
 {
     public enum ResponseStatus
     {
-        Success = 1,
-        SuccessWithStale = 2,
-        InternalError = -2,
-        NotAuthorized = -3,
-        Timeout = -5
     }
 }
