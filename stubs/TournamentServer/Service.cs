@@ -271,43 +271,40 @@ namespace TournamentServer
             if (limit > 0) list = list.Take(limit);
             return new JObject
             {
-                ["tournaments"] = new JArray(list.Select(t => new JObject
+                ["tournaments"] = new JArray(list.Select(t => TournamentJson(t, new JObject
                 {
                     ["canEnter"] = CanEnter(p, t),
-                    ["dateEnd"] = t.DateEnd,
-                    ["dateStart"] = t.DateStart,
-                    ["imageUrl"] = t.ImageUrl,
                     ["matchesPerPlayer"] = t.MatchesPerPlayer,
-                    ["playerAttemptsPerMatch"] = t.AttemptsPerMatch,
-                    ["playersPerMatch"] = t.PlayersPerMatch,
-                    ["prizeBundles"] = BundlesJson(t),
-                    ["title"] = t.Title,
-                    ["subtitle"] = t.Subtitle,
-                    ["tournamentId"] = t.Id,
-                })),
+                }))),
             };
+        }
+
+        /// <summary>The fields every tournament shape of the API shares, added to the shape's own.</summary>
+        private static JObject TournamentJson(Tournament t, JObject own)
+        {
+            own["dateEnd"] = t.DateEnd;
+            own["dateStart"] = t.DateStart;
+            own["imageUrl"] = t.ImageUrl;
+            own["playerAttemptsPerMatch"] = t.AttemptsPerMatch;
+            own["playersPerMatch"] = t.PlayersPerMatch;
+            own["prizeBundles"] = BundlesJson(t);
+            own["title"] = t.Title;
+            own["subtitle"] = t.Subtitle;
+            own["tournamentId"] = t.Id;
+            return own;
         }
 
         private JToken TournamentDetails(Player p, Tournament t)
         {
-            return new JObject
+            return TournamentJson(t, new JObject
             {
                 ["canEnter"] = CanEnter(p, t),
-                ["dateEnd"] = t.DateEnd,
-                ["dateStart"] = t.DateStart,
                 ["description"] = t.Description,
                 ["hasKey"] = t.AccessKey != null,
-                ["imageUrl"] = t.ImageUrl,
                 ["matchesPerPlayer"] = t.MatchesPerPlayer,
-                ["playerAttemptsPerMatch"] = t.AttemptsPerMatch,
-                ["playersPerMatch"] = t.PlayersPerMatch,
-                ["prizeBundles"] = BundlesJson(t),
                 ["scoreType"] = t.ScoreType,
-                ["subtitle"] = t.Subtitle,
-                ["title"] = t.Title,
-                ["tournamentId"] = t.Id,
                 ["winType"] = t.WinType,
-            };
+            });
         }
 
         private static void CheckLive(Tournament t)
@@ -445,22 +442,13 @@ namespace TournamentServer
                 ["lastScoreDate"] = e != null ? e.LastScoreDate : 0,
                 ["matchId"] = m.Id,
                 ["playerName"] = p.Name,
-                ["tournamentDetails"] = new JObject
+                ["tournamentDetails"] = TournamentJson(t, new JObject
                 {
                     ["accessKey"] = string.Empty, // not given away to players
                     ["creatorPlayerName"] = string.Empty,
                     ["creatorExternalPlayerId"] = string.Empty,
-                    ["dateEnd"] = t.DateEnd,
-                    ["dateStart"] = t.DateStart,
                     ["description"] = t.Description,
-                    ["imageUrl"] = t.ImageUrl,
-                    ["playerAttemptsPerMatch"] = t.AttemptsPerMatch,
-                    ["playersPerMatch"] = t.PlayersPerMatch,
-                    ["prizeBundles"] = BundlesJson(t),
-                    ["title"] = t.Title,
-                    ["subtitle"] = t.Subtitle,
-                    ["tournamentId"] = t.Id,
-                },
+                }),
             };
         }
 
