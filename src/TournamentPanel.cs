@@ -53,7 +53,6 @@ public class TournamentPanel : Screen<TournamentPanel>
     #endregion
 
     protected bool isPlayButtonClicked;
-    protected bool isOpenTournamentButtonClicked;
 
     #region PROPERTIES
 

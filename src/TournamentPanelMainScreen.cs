@@ -28,6 +28,7 @@ public class TournamentPanelMainScreen : TournamentPanel
     }
 
     private float sessionTime;
+    private bool isOpenTournamentButtonClicked;
     private static TournamentPanelMainScreen instance;
     protected override void Awake()
     {

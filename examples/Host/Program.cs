@@ -5,8 +5,8 @@
  * thread and run on the frame loop's thread between frames:
  *   click NAME                 a Button whose object name or path ends with NAME (or whose label is NAME);
  *                              NAME#N takes the N-th match in printed order (click, type, slide)
- *   call TYPE.METHOD [ARGS]    a public method of a component of that type in the loaded scenes
- *   type NAME TEXT             an InputField: sets its text, then its value-changed and end-edit events
+ *   call TYPE.METHOD [ARGS]    a public method that a scene's button could be bound to (see Call)
+ *   type NAME TEXT             an InputField: sets its text
  *   slide NAME VALUE           a Slider: sets its value (its value-changed event follows)
  *   key KEYCODE                the key is down during the next frame
  *   wait SECONDS               runs frames for that long
@@ -166,9 +166,6 @@ namespace Host
                 return;
             }
             field.text = line;
-            // The stand-in InputField may lack these events; the game binds none of its own.
-            Fire(field, "onValueChanged", field.text);
-            Fire(field, "onEndEdit", field.text);
         }
 
         static void Slide(string line)
@@ -197,8 +194,10 @@ namespace Host
             Step();
         }
 
-        // call TYPE.METHOD [ARGS]: on the first active component of that type (else an inactive
-        // one), or a public static method of the type when no component of it is loaded.
+        // call TYPE.METHOD [ARGS]: what a scene's button could be bound to: a public method of a
+        // component of that type in the loaded scenes (the first active one, else a hidden one), or a
+        // public static method of the game's own type. Not property accessors, and not the Singleton
+        // managers that keep themselves across scenes or that no scene holds.
         static void Call(string line)
         {
             List<string> words = Split(line);
@@ -211,29 +210,31 @@ namespace Host
             string typeName = words[0].Substring(0, dot), methodName = words[0].Substring(dot + 1);
             string[] args = words.GetRange(1, words.Count - 1).ToArray();
 
-            object target = null;
-            Type type = null;
+            MonoBehaviour target = null;
             foreach (bool inactive in new[] { false, true })
             {
                 foreach (MonoBehaviour mb in UnityEngine.Object.FindObjectsOfType<MonoBehaviour>(inactive))
                 {
-                    if (NamedAs(mb.GetType(), typeName)) { target = mb; type = mb.GetType(); break; }
+                    if (NamedAs(mb.GetType(), typeName)) { target = mb; break; }
                 }
                 if (target != null) break;
             }
-            if (type == null) type = FindType(typeName);
-            Type single = type == null || type.IsAbstract || !NamedAs(type, "Singleton`1") ? null : typeof(Singleton<>).MakeGenericType(type);
-            if (target == null && single != null) target = single.GetProperty("Instance", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null); // the game's accessor makes one
+            Type type = target != null ? target.GetType() : FindType(typeName);
             if (type == null)
             {
                 Console.WriteLine("! no component or type " + typeName + " in the loaded scenes");
+                return;
+            }
+            if (NamedAs(type, "Singleton`1") && (target == null || target.gameObject.scene.name == "DontDestroyOnLoad" || !SceneList.Roots.Contains(target.gameObject)))
+            {
+                Console.WriteLine("! " + type.FullName + " is kept across scenes: no scene's button reaches it");
                 return;
             }
 
             BindingFlags flags = BindingFlags.Public | BindingFlags.Static | (target != null ? BindingFlags.Instance : 0);
             foreach (MethodInfo m in type.GetMethods(flags))
             {
-                if (m.Name != methodName || m.ContainsGenericParameters) continue;
+                if (m.Name != methodName || m.IsSpecialName || m.ContainsGenericParameters) continue;
                 object[] values;
                 if (!Convert(m.GetParameters(), args, out values)) continue;
                 object result;
@@ -363,23 +364,11 @@ namespace Host
 
         static Type FindType(string name)
         {
-            foreach (Assembly a in new[] { typeof(SplashScreen).Assembly, typeof(GameObject).Assembly })
+            foreach (Type t in typeof(SplashScreen).Assembly.GetTypes())
             {
-                foreach (Type t in a.GetTypes())
-                {
-                    if (t.FullName == name || (t.Name == name && !t.IsNested)) return t;
-                }
+                if (t.FullName == name || (t.Name == name && !t.IsNested)) return t;
             }
             return null;
-        }
-
-        static void Fire(object owner, string eventName, string value)
-        {
-            MemberInfo[] members = owner.GetType().GetMember(eventName, BindingFlags.Public | BindingFlags.Instance);
-            if (members.Length == 0) return;
-            object ev = members[0] is PropertyInfo ? ((PropertyInfo)members[0]).GetValue(owner) : (members[0] as FieldInfo)?.GetValue(owner);
-            MethodInfo invoke = ev == null ? null : ev.GetType().GetMethod("Invoke", new[] { typeof(string) });
-            if (invoke != null) invoke.Invoke(ev, new object[] { value });
         }
 
         #endregion

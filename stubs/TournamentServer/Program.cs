@@ -1,19 +1,16 @@
 /*
  * Stand-in for the tournament service: console entry of the server in Server.cs/Service.cs.
  *
- *   TournamentServer [PORT] [REQUIRED_VERSION] [--env-file FILE] [--key-file FILE]
- *                    [--state-file FILE] [--game-key KEY] [--admin-key KEY] [--verbose]
+ *   TournamentServer [PORT] [REQUIRED_VERSION] [--env-file FILE] [--state-file FILE]
  *
  * PORT 0 (the default) picks a free port; REQUIRED_VERSION (default empty: no requirement) is the
  * version the update file names. Once serving, it prints on standard output, one per line:
- *   TOURNAMENT_SERVER_URL=http://127.0.0.1:PORT
  *   AT_SERVER_URL=http://127.0.0.1:PORT/v1
  *   AT_ADMIN_SERVER_URL=http://127.0.0.1:PORT/admin/v1
  *   VERSION_CHECK_URL=http://127.0.0.1:PORT/update.json
  *   AT_SERVER_PUBLIC_KEY=<base64 DER SubjectPublicKeyInfo of its RSA-2048 key>
  * (values need no quoting, so a shell can source them); --env-file writes the same lines to FILE
- * (complete when it appears), --key-file writes the public key alone. --verbose logs each request
- * to standard error. --state-file keeps the key pair and the data in FILE between runs (loaded at start
+ * (complete when it appears). --state-file keeps the key pair and the data in FILE between runs (loaded at start
  * when it exists, written after each change). It serves until it gets SIGINT or SIGTERM.
  */
 using System;
@@ -28,9 +25,7 @@ namespace TournamentServer
         public static int Main(string[] args)
         {
             int port = 0;
-            string version = string.Empty, envFile = null, keyFile = null, stateFile = null;
-            string gameKey = Server.DefaultGameKey, adminKey = Server.DefaultAdminKey;
-            bool verbose = false;
+            string version = string.Empty, envFile = null, stateFile = null;
             int positional = 0;
             for (int i = 0; i < args.Length; i++)
             {
@@ -43,12 +38,7 @@ namespace TournamentServer
                 try
                 {
                     if (a == "--env-file") envFile = next();
-                    else if (a == "--key-file") keyFile = next();
                     else if (a == "--state-file") stateFile = next();
-                    else if (a == "--game-key") gameKey = next();
-                    else if (a == "--admin-key") adminKey = next();
-                    else if (a == "--verbose") verbose = true;
-                    else if (a == "-h" || a == "--help") { Console.WriteLine("usage: TournamentServer [PORT] [REQUIRED_VERSION] [--env-file FILE] [--key-file FILE] [--state-file FILE] [--game-key KEY] [--admin-key KEY] [--verbose]"); return 0; }
                     else if (a.StartsWith("--", StringComparison.Ordinal)) throw new ArgumentException("unknown option " + a);
                     else if (positional++ == 0) { if (!int.TryParse(a, out port) || port < 0 || port > 65535) throw new ArgumentException("bad port " + a); }
                     else if (positional == 2) version = a;
@@ -61,15 +51,13 @@ namespace TournamentServer
                 }
             }
 
-            var server = Server.Start(port, version, gameKey, adminKey, stateFile);
-            if (verbose) server.Log = Console.Error;
+            var server = Server.Start(port, version, stateFile);
 
-            string lines = "TOURNAMENT_SERVER_URL=" + server.Url + "\n";
+            string lines = string.Empty;
             foreach (var name in new[] { "AT_SERVER_URL", "AT_ADMIN_SERVER_URL", "VERSION_CHECK_URL", "AT_SERVER_PUBLIC_KEY" })
             {
                 lines += name + "=" + server.Settings[name] + "\n";
             }
-            if (keyFile != null) WriteWhole(keyFile, server.PublicKey + "\n");
             if (envFile != null) WriteWhole(envFile, lines);
             Console.Out.Write(lines);
             Console.Out.Flush();

@@ -20,7 +20,7 @@ using Newtonsoft.Json.Linq;
 
 namespace TournamentServer
 {
-    public sealed class Server : IDisposable
+    public sealed class Server
     {
         /// <summary>The X-Api-Key values the game sends now (ATNetwork.GameKey, ATAdminConstants.Server.AdminApiKey).</summary>
         public const string DefaultGameKey = "<GAME_KEY>";
@@ -35,7 +35,6 @@ namespace TournamentServer
 
         /// <summary>http://127.0.0.1:PORT (no trailing slash).</summary>
         public string Url { get; private set; }
-        public int Port { get; private set; }
         public string ApiUrl { get { return Url + ApiPath; } }
         public string AdminUrl { get { return Url + AdminPath; } }
         public string UpdateUrl { get { return Url + UpdatePath; } }
@@ -43,8 +42,6 @@ namespace TournamentServer
         public string PublicKey { get { return service.PublicKey; } }
         /// <summary>The version the update file names; may be changed while running.</summary>
         public string RequiredVersion { get; set; }
-        /// <summary>When set, one line per request is written to it.</summary>
-        public TextWriter Log { get; set; }
 
         /// <summary>The four settings the game reads, by environment variable name.</summary>
         public IDictionary<string, string> Settings
@@ -57,18 +54,17 @@ namespace TournamentServer
             }
         }
 
-        private Server(HttpListener listener, int port, string requiredVersion, string gameKey, string adminKey, string stateFile)
+        private Server(HttpListener listener, int port, string requiredVersion, string stateFile)
         {
             this.listener = listener;
-            Port = port;
             Url = "http://127.0.0.1:" + port;
             RequiredVersion = requiredVersion ?? string.Empty;
-            service = new Service(gameKey, adminKey, stateFile);
+            service = new Service(DefaultGameKey, DefaultAdminKey, stateFile);
         }
 
         /// <summary>Starts serving on 127.0.0.1:port (0 picks a free port) and returns at once. With a stateFile,
         /// the key pair and the data are loaded from it (when it exists) and written to it after each change.</summary>
-        public static Server Start(int port, string requiredVersion, string gameKey = DefaultGameKey, string adminKey = DefaultAdminKey, string stateFile = null)
+        public static Server Start(int port, string requiredVersion, string stateFile = null)
         {
             for (int attempt = 0; ; attempt++)
             {
@@ -85,7 +81,7 @@ namespace TournamentServer
                     if (port != 0 || attempt >= 20) throw;
                     continue;
                 }
-                var server = new Server(listener, p, requiredVersion, gameKey, adminKey, stateFile);
+                var server = new Server(listener, p, requiredVersion, stateFile);
                 Task.Run(server.Loop);
                 return server;
             }
@@ -102,8 +98,6 @@ namespace TournamentServer
                 }
             }
         }
-
-        public void Dispose() { Stop(); }
 
         private static int FreePort()
         {
@@ -169,11 +163,6 @@ namespace TournamentServer
                 context.Response.Close();
             }
             catch (Exception) { } // client went away or server stopped
-            var log = Log;
-            if (log != null)
-            {
-                lock (log) log.WriteLine(request.HttpMethod + " " + request.Url.PathAndQuery + " -> " + status + (status >= 400 ? " " + body : string.Empty));
-            }
         }
 
         private JToken Route(string method, string path, Dictionary<string, string> query, System.Collections.Specialized.NameValueCollection headers, string body)

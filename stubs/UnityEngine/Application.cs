@@ -21,8 +21,6 @@ namespace UnityEngine
         public delegate void AdvertisingIdentifierCallback(string advertisingId, bool trackingEnabled, string errorMsg);
 
         public static event LogCallback logMessageReceived;
-        public static event LogCallback logMessageReceivedThreaded;
-        public static event Action quitting;
 
         public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
         public static string version { get { return "1.0.0"; } }
@@ -36,10 +34,6 @@ namespace UnityEngine
         {
             if (Engine.QuitRequested) return;
             Engine.QuitRequested = true;
-            if (quitting != null)
-            {
-                try { quitting(); } catch (Exception e) { Debug.LogException(e); }
-            }
             Engine.SendToAll("OnApplicationQuit");
         }
 
@@ -59,11 +53,6 @@ namespace UnityEngine
             {
                 try { handlers(condition, stackTrace, type); }
                 catch (Exception e) { Console.Out.WriteLine("Exception in logMessageReceived handler: " + e.Message); }
-            }
-            handlers = logMessageReceivedThreaded;
-            if (handlers != null)
-            {
-                try { handlers(condition, stackTrace, type); } catch { }
             }
         }
 

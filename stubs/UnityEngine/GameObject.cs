@@ -29,6 +29,7 @@ namespace UnityEngine
         }
 
         public Transform transform { get { return rectTransform; } }
+        public Scene scene { get { return new Scene(sceneData); } }
         public GameObject gameObject { get { return this; } }
         public int layer { get; set; }
         public string tag

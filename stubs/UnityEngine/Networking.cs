@@ -83,8 +83,6 @@ namespace UnityEngine.Networking
         public string url { get; set; }
         public string method { get; set; }
         public int timeout { get; set; }
-        public bool disposeUploadHandlerOnDispose { get; set; } = true;
-        public bool disposeDownloadHandlerOnDispose { get; set; } = true;
         public UploadHandler uploadHandler { get { return upload; } set { NotSent(); upload = value; } }
         public DownloadHandler downloadHandler { get { return download; } set { NotSent(); download = value; } }
 
@@ -94,7 +92,6 @@ namespace UnityEngine.Networking
         public bool isHttpError { get { return !isNetworkError && responseCode >= 400; } }
         public string error { get; private set; }
         public long responseCode { get; private set; }
-        public ulong downloadedBytes { get; private set; }
 
         void NotSent() { if (task != null) throw new InvalidOperationException("UnityWebRequest has already been sent; its properties cannot be changed"); }
 
@@ -138,7 +135,6 @@ namespace UnityEngine.Networking
             responseCode = o.code;
             isNetworkError = o.networkError;
             responseHeaders = o.headers;
-            downloadedBytes = (ulong)(o.body == null ? 0 : o.body.Length);
             error = o.networkError ? o.error : o.code >= 400 ? "HTTP/1.1 " + o.code + " " + o.reason : null;
             if (download != null) { download.received = o.body; download.encoding = o.encoding; download.isDone = true; }
             IsFinished = true;
@@ -150,8 +146,8 @@ namespace UnityEngine.Networking
         {
             if (task != null && !task.IsCompleted) { aborted = true; cancel.Cancel(); }
             lock (pending) pending.Remove(this);
-            if (disposeUploadHandlerOnDispose && upload != null) upload.Dispose();
-            if (disposeDownloadHandlerOnDispose && download != null) download.Dispose();
+            if (upload != null) upload.Dispose();
+            if (download != null) download.Dispose();
         }
 
         static string BadUrl(Exception e) { return e is UriFormatException || e is ArgumentException ? "Cannot resolve destination host" : "Unknown Error"; }

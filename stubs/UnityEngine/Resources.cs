@@ -1,5 +1,6 @@
 // Stand-in for the engine's UnityEngine.Resources. Assets are JSON files under
-// AppContext.BaseDirectory/Resources (format in the shared contract): a prefab file builds a
+// AppContext.BaseDirectory/Resources, the fields the engine would serialize: a prefab file (its
+// objects, each with the names of its components and its children) builds a
 // GameObject asset; a data file fills a new instance of the asked (or file-named) ScriptableObject type.
 using System;
 using System.Collections;

@@ -1,5 +1,5 @@
 // Stand-in for the engine's serialization work that the missing scenes and prefabs would have done:
-// filling serialized references when a component is made (DESIGN.md section 2), adding components,
+// filling serialized references when a component is made, adding components,
 // and Instantiate's hierarchy clone with references remapped to the clones.
 using System;
 using System.Collections;

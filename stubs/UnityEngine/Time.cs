@@ -11,7 +11,6 @@ namespace UnityEngine
         public static float unscaledDeltaTime { get; private set; }
         public static float realtimeSinceStartup { get { return unscaledTime; } }
         public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float maximumDeltaTime { get; set; } = 0.3333333f;
         public static int frameCount { get; private set; }
         public static float timeScale
         {
@@ -39,7 +38,6 @@ namespace UnityEngine
             frameCount = 0;
             scale = 1f;
             fixedDeltaTime = 0.02f;
-            maximumDeltaTime = 0.3333333f;
         }
     }
 }

@@ -104,9 +104,9 @@ public class PayoutTests
         Play.Seconds(3);
         Assert.Equal(37, PlayerPrefs.GetInt("Coins"));
         Assert.Equal("37", Round.Text(panel, "totalCoinText"));
-        Assert.False(Round.Field<GameObject>(panel, "doubleCoinButton").activeSelf);
+        Assert.False(Buttons(panel).doubleCoins.gameObject.activeSelf); // doubled once only
 
-        Assert.False(Round.Field<GameObject>(Payout(10), "doubleCoinButton").activeSelf);
+        Assert.False(Buttons(Payout(10)).doubleCoins.gameObject.activeSelf);
     }
 
     // Without coins, every second game a shop category is offered instead.

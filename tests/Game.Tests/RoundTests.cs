@@ -8,7 +8,7 @@ using UnityEngine.UI;
 using Xunit;
 
 // A round on the stand-in. The animators have no controller here: the steps they decide are played
-// by hand (README-round.md): the intro's end, the attack state and the clips' events.
+// by hand (README, "What the engine's animation decides"): the intro's end, the attack state and the clips' events.
 static class Round
 {
     internal static PlayerBehaviour Player => Singleton<PlayerBehaviour>.Instance;

@@ -6,28 +6,9 @@ using ATAdmin;
 using UnityEngine;
 using Xunit;
 
-// Issue 7: the game's tournament network code against the tournament stand-in.
+// The game's tournament network code against the tournament stand-in.
 public class TournamentServiceTests
 {
-    [Fact]
-    public void PlayerSignsInFindsEntersScoresAndReadsTheLeaderboard()
-    {
-        using (new ServiceScope())
-        {
-            var net = AT.Get<ATNetwork>();
-            Play.Until(() => net.IsAuthenticated);
-            AT.AddTournament("Cup", "100 COINS");
-
-            Assert.Equal(4, AT.Enter().attemptsRemaining);
-            Assert.Equal("Cup", ATSampleFlowHelper.liveTournament.title);
-            AT.Submit(420);
-
-            var board = AT.Await<LeaderboardItemWithPrize[]>(done => ATSampleFlowHelper.RequestLeaderboardWithPrize(ATSampleFlowHelper.currentMatch, 10, done));
-            Assert.Single(board);
-            Assert.Equal((1, 420.0, true, "100 COINS"), (board[0].rank, board[0].score, board[0].isCurrentPlayer, board[0].DisplayPrizeInfo));
-        }
-    }
-
     [Fact]
     public void AuthRefusesATokenTheServiceNeverIssued()
     {

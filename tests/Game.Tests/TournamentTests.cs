@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Issue 10: the tournament jobs (DESIGN.md section 5, job 12), each against a stand-in of its own.
+// The tournament jobs in the game, each against a stand-in of its own.
 public class TournamentTests
 {
     static ATNetwork Net { get { return AT.Get<ATNetwork>(); } }
@@ -77,7 +77,9 @@ public class TournamentTests
             Assert.Contains("100", Shown());
 
             Screen<TournamentPanel>.Instance.BackToMainScreen();
-            Play.Until(() => Play.ActiveScene == "MainScene");
+            Play.Until(() => Play.ActiveScene == "MainScene" && Listed().Length == 2); // the main screen lists them too
+            TournamentPanelMainScreen.Instance.GoToTournamentScene();
+            Play.Until(() => Play.ActiveScene == "TournamentScene");
         }
     }
 
