@@ -43,7 +43,10 @@ public class AchievementManager : Singleton<AchievementManager>
         //first try
         PlayGamesPlatform.Instance.UnlockAchievement("<ACHIEVEMENT_ID_FIRST_TRY>", UnlockedAnAchievement);
         //first dragon kill
-        PlayGamesPlatform.Instance.UnlockAchievement("<ACHIEVEMENT_ID_FIRST_DRAGON_KILL>", UnlockedAnAchievement);
+        if (overallResultData.kills > 0)
+        {
+            PlayGamesPlatform.Instance.UnlockAchievement("<ACHIEVEMENT_ID_FIRST_DRAGON_KILL>", UnlockedAnAchievement);
+        }
         //flamethrower
         int kills = overallResultData.kills;
         if (kills >= 200)

@@ -9,6 +9,7 @@ public class GameNotif : Manager<GameNotif>
 	public Image gameNotifKeyImage;
 	public Text gameNotifText;
 	public Animator gameNotifAnimator;
+	private Coroutine hideCoroutine;
 
 
 	void Start()
@@ -26,7 +27,8 @@ public class GameNotif : Manager<GameNotif>
 		gameNotifText.text = notif.ToUpper();
 		
 		GameplayScreen.Instance.gameplayPanel.SpawnKeyOrb();
-		StartCoroutine(HideGameNotifCoroutine());
+		if (hideCoroutine != null) StopCoroutine(hideCoroutine);
+		hideCoroutine = StartCoroutine(HideGameNotifCoroutine());
 	}
 
 	public void HideGameNotifPanel()

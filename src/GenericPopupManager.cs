@@ -96,7 +96,7 @@ public class GenericPopupManager : Singleton<GenericPopupManager>
 
     public void Show(PopupMessageParams messageParams)
     {
-        Show(messageParams.popupMessage, messageParams.onOkClick, messageParams.replaceStrings, messageParams.onCancelClick, messageParams.showShine);
+        Show(messageParams.popupMessage, messageParams.onOkClick, messageParams.replaceStrings, messageParams.onCancelClick, messageParams.showShine, messageParams.isConfirm);
     }
 
     public void Show(PopupMessage popupMessage, Action onOkClick = null, Dictionary<string, string> replaceStrings = null, Action onCancelClick = null, bool showShine = false, bool isConfirm = false)
@@ -108,7 +108,7 @@ public class GenericPopupManager : Singleton<GenericPopupManager>
 
         if (isShown)
         {
-            PopupMessageQueue.Enqueue(new PopupMessageParams(popupMessage, onOkClick, replaceStrings, onCancelClick, showShine));
+            PopupMessageQueue.Enqueue(new PopupMessageParams(popupMessage, onOkClick, replaceStrings, onCancelClick, showShine, isConfirm));
             return;
         }
 
@@ -145,14 +145,16 @@ public class GenericPopupManager : Singleton<GenericPopupManager>
         public Dictionary<string, string> replaceStrings;
         public Action onCancelClick;
         public bool showShine;
+        public bool isConfirm;
 
-        public PopupMessageParams(PopupMessage popupMessage, Action onOkClick = null, Dictionary<string, string> replaceStrings = null, Action onCancelClick = null, bool showShine = false)
+        public PopupMessageParams(PopupMessage popupMessage, Action onOkClick = null, Dictionary<string, string> replaceStrings = null, Action onCancelClick = null, bool showShine = false, bool isConfirm = false)
         {
             this.popupMessage = popupMessage;
             this.onOkClick = onOkClick;
             this.replaceStrings = replaceStrings;
             this.onCancelClick = onCancelClick;
             this.showShine = showShine;
+            this.isConfirm = isConfirm;
         }
     }
 }

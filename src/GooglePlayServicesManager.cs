@@ -110,6 +110,7 @@ public class GooglePlayServicesManager : Singleton<GooglePlayServicesManager>
         }
 
         WillStandBy(true);
+        Social.ReportScore(score, "<LEADERBOARD_ID>", (bool success) => WillStandBy(false));
     }
 
     private void ShowLeaderboards()

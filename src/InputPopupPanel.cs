@@ -17,13 +17,16 @@ public class InputPopupPanel : PanelManager<InputPopupPanel>
                 panelEvent.onClose();
         });
         view.okButton.onClick.AddListener(delegate {
+            int value = 0;
+            if (panelEvent.onCompleteInt != null && !int.TryParse(view.inputField.text, out value))
+                return;
             Hide();
             if (panelEvent.onComplete != null)
                 panelEvent.onComplete();
             if (panelEvent.onCompleteString != null)
                 panelEvent.onCompleteString(view.inputField.text);
             if (panelEvent.onCompleteInt != null)
-                panelEvent.onCompleteInt(int.Parse(view.inputField.text));
+                panelEvent.onCompleteInt(value);
         });
     }
 

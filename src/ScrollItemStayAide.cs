@@ -12,6 +12,8 @@ public class ScrollItemStayAide
     {
         if (currentDetailRect != null)
             Object.Destroy(currentDetailRect.gameObject);
+        isShown = false;
+        isTop = false;
 
         ScrollRect scrollRect = mono.GetComponentInChildren<ScrollRect>(true);
         scrollRect.onValueChanged.RemoveListener(OnScrollChanged);

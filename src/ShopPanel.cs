@@ -378,7 +378,7 @@ public class ShopPanel : TALDEVIO.QGMonobehaviour
                 )
             {
                 Unequip(button);
-                SendDataToFlurryAnalytics(ShopActions.Unequipped.ToString(), entryButton.config.entryInfo.title);
+                SendDataToFlurryAnalytics(ShopActions.Unequipped.ToString(), button.config.entryInfo.title);
             }
         }
     }

@@ -28,11 +28,11 @@ public class ToastMessageManager : Singleton<ToastMessageManager>
 		if (Application.platform == RuntimePlatform.Android)
 		{
 		this.toastString = toastString;
-		currentActivity.Call("runOnUiThread", new AndroidJavaRunnable(ShowToast));
+		currentActivity.Call("runOnUiThread", new AndroidJavaRunnable(() => ShowToast(toastString)));
 		}
 	}
 	
-	void ShowToast()
+	void ShowToast(string toastString)
 	{
 		if (Application.platform == RuntimePlatform.Android)
 		{
@@ -40,6 +40,7 @@ public class ToastMessageManager : Singleton<ToastMessageManager>
 			AndroidJavaObject javaString = new AndroidJavaObject("java.lang.String", toastString);
 			AndroidJavaObject toast = Toast.CallStatic<AndroidJavaObject>("makeText", context, javaString, Toast.GetStatic<int>("LENGTH_SHORT"));
 			toast.Call("show");
+			toast.Dispose(); javaString.Dispose(); Toast.Dispose();
 		}
 	}
 }

@@ -37,15 +37,17 @@ public class UnlockWorldPanel : Manager<UnlockWorldPanel>
 
     void Update()
     {
-        if (Input.GetKeyDown(KeyCode.Escape))
+        if (Input.GetKeyDown(KeyCode.Escape) && this.holder.activeSelf)
         {
             Close();
         }
 
+#if UNITY_EDITOR
         if (Input.GetKeyDown(KeyCode.J))
         {
             UserDataManager.Instance.Unlock("skykingdomkey");
         }
+#endif
     }
 
 
@@ -85,6 +87,7 @@ public class UnlockWorldPanel : Manager<UnlockWorldPanel>
             keyImage.sprite = WorldManager.Instance.KeyImage;
         }
 
+        if (exitCoroutine != null) StopCoroutine(exitCoroutine);
         isExiting = false;
         this.holder.SetActive(true);
         this.GetComponent<Animator>().SetTrigger("TransitionIn");

@@ -35,7 +35,7 @@ public class UnlockedWorldPanel : Manager<UnlockedWorldPanel>
 
     void Update()
     {
-        if (Input.GetKeyDown(KeyCode.Escape))
+        if (Input.GetKeyDown(KeyCode.Escape) && this.holder.activeSelf)
         {
             Close();
         }
@@ -43,12 +43,15 @@ public class UnlockedWorldPanel : Manager<UnlockedWorldPanel>
 
     public void Show(PopupMessage popupMessage)
     {
+        this.onOkClick = null;
+        this.onCancelClick = null;
         var message = popupMessage.message;
 
         this.unlockedWorldState.SetActive(false);
         this.lockedWorldState.SetActive(true);
 
         this.messageText.text = message.ToUpper();
+        if (exitCoroutine != null) StopCoroutine(exitCoroutine);
         isExiting = false;
         this.holder.SetActive(true);
         this.GetComponent<Animator>().SetTrigger("TransitionIn");
@@ -73,6 +76,7 @@ public class UnlockedWorldPanel : Manager<UnlockedWorldPanel>
             this.okText.transform.parent.gameObject.SetActive(true);
             this.okText.text = popupMessage.okText.HasValue() ? popupMessage.okText : "OK";
         }
+        if (exitCoroutine != null) StopCoroutine(exitCoroutine);
         isExiting = false;
         this.holder.SetActive(true);
         this.GetComponent<Animator>().SetTrigger("TransitionIn");

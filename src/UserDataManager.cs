@@ -21,10 +21,11 @@ public class UserDataManager : Singleton<UserDataManager>
 			return SaveCore.GetCoins ();
 		}
 		set {
+			int earned = value - Coin;
 			SaveCore.SaveCoins (value);
-			if (value > 0)
+			if (earned > 0)
 			{
-				SaveCore.SaveLifetimeCoins (value);
+				SaveCore.SaveLifetimeCoins (LifetimeCoins + earned);
 			}
 			
 			if (OnCoinChanged != null)

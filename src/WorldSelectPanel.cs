@@ -22,10 +22,12 @@ public class WorldSelectPanel : QGMonobehaviour
 
     void Update()
     {
+#if UNITY_EDITOR
         if (Input.GetKeyDown(KeyCode.Keypad0))
         {
             UserDataManager.Instance.Unlock("skykingdomkey");
         }
+#endif
     }
 
     private void Load()

@@ -1,6 +1,6 @@
 // Stand-in for the engine's Social API (UnityEngine.Social and UnityEngine.SocialPlatforms). The default
-// platform is a local one whose user signs in successfully and whose Show*UI calls only log; a sign-in SDK
-// replaces it through Social.Active.
+// platform is a local one whose user signs in successfully and whose Show*UI and ReportScore calls only
+// log; a sign-in SDK replaces it through Social.Active.
 using System;
 using UnityEngine.SocialPlatforms;
 
@@ -23,6 +23,7 @@ namespace UnityEngine.SocialPlatforms
         ILocalUser localUser { get; }
         void ShowAchievementsUI();
         void ShowLeaderboardUI();
+        void ReportScore(long score, string board, Action<bool> callback);
     }
 
     public class Local : ISocialPlatform
@@ -31,6 +32,7 @@ namespace UnityEngine.SocialPlatforms
         public ILocalUser localUser { get { return user; } }
         public void ShowAchievementsUI() { Debug.Log("Social (local): ShowAchievementsUI"); }
         public void ShowLeaderboardUI() { Debug.Log("Social (local): ShowLeaderboardUI"); }
+        public void ReportScore(long score, string board, Action<bool> callback) { Debug.Log("Social (local): ReportScore " + score + " to " + board); if (callback != null) callback(user.authenticated); }
     }
 
     public class LocalUser : ILocalUser
@@ -51,6 +53,7 @@ namespace UnityEngine
         public static ISocialPlatform Active { get { return active ?? (active = new Local()); } set { active = value; } }
         public static ILocalUser localUser { get { return Active.localUser; } }
         public static void ShowLeaderboardUI() { Active.ShowLeaderboardUI(); }
+        public static void ReportScore(long score, string board, Action<bool> callback) { Active.ReportScore(score, board, callback); }
         internal static void Reset() { active = null; }
     }
 }

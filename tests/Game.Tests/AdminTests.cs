@@ -310,6 +310,9 @@ public class AdminTests : IDisposable
         Score(Tournaments().Single(), 5);
         Score(Tournaments().Single(), 9);
         Assert.Equal(new[] { "9", "0" }, new[] { Tournaments().Single().view.scoreText.text, Tournaments().Single().view.attemptsRemainingText.text });
+        Press(Tournaments().Single().view.scoreButton);
+        Answer("-");   // no number: the popup stays for one
+        Assert.True(PopupShown);
         Score(Tournaments().Single(), 20);
         Assert.Equal("no attempts remaining in this match", Popup.titleText.text);
         Assert.Equal("9", Tournaments().Single().view.scoreText.text);

@@ -118,8 +118,9 @@ public class MenuTests : NewPlayer
         UI.MainScreen main = Main();
         Assert.True(main.homePanel.newWorldNotice.activeSelf);
 
-        List<string> log = Log(() => { main.ShowLeaderboards(); main.ShowAchievements(); main.OnMoreGamesClick(); });
-        Assert.Equal(new[] { "GooglePlayGames: signed in as local player", "GooglePlayGames: show leaderboards", "GooglePlayGames: show achievements" },
+        List<string> log = Log(() => { main.ShowLeaderboards(); GooglePlayServicesManager.Instance.SubmitLeaderboardScore(25); main.ShowLeaderboards(); main.ShowAchievements(); main.OnMoreGamesClick(); });
+        Assert.Equal(new[] { "GooglePlayGames: signed in as local player", "GooglePlayGames: show leaderboards", "GooglePlayGames: report score 25 to <LEADERBOARD_ID>",
+            "GooglePlayGames: show leaderboards", "GooglePlayGames: show achievements" },
             log.FindAll(line => line.StartsWith("GooglePlayGames")));
         Assert.Contains("NAZARASDK.CrossPromotion.isCPReady()False", log);
 

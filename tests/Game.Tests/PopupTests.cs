@@ -14,6 +14,7 @@ public class PopupTests : NewPlayer
         var calls = new List<string>();
         popups.Show("adsfreecoinbutton", () => calls.Add("ok"), new Dictionary<string, string> { { "[coins]", "75" } }, () => calls.Add("cancel"));
         popups.Show(new PopupMessage("Queued", "Second", "GO", Resources.Load<TALDEVIO.ShopConfig>("Data/Configurations/ShopConfig").homeEntry.entryInfo.sprite), () => calls.Add("second"));
+        popups.Show(new PopupMessage("Sure?", "Third", "YES"), () => calls.Add("third"), isConfirm: true);
         List<string> log = Log(() => popups.Show("nosuchcode"));
 
         GenericPopupPanel shown = Popup();
@@ -26,7 +27,9 @@ public class PopupTests : NewPlayer
         Assert.Same(popups.SimpleSpritePopupPanel, Popup());
         Assert.Equal(new[] { "QUEUED", "GO" }, new[] { Popup().titleText.text, Popup().okText.text });
         Ok();
-        Assert.Equal(new[] { "cancel", "second" }, calls);
+        Assert.Same(popups.ConfirmPopupPanel, Popup());
+        Ok();
+        Assert.Equal(new[] { "cancel", "second", "third" }, calls);
         Assert.Null(Popup());
         Assert.False(popups.isShown);
     }

@@ -9,7 +9,8 @@ public class SaveTests : NewPlayer
         Returning(3000);
         UI.MainScreen main = Main();
         UserDataManager data = UserDataManager.Instance;
-        data.Coin -= 500;
+        data.Coin += 600;
+        data.Coin -= 1100;
         data.BestScore = 4321;
         data.LifetimeSession++;
         data.Unlock("healthrecovery1");
@@ -29,7 +30,7 @@ public class SaveTests : NewPlayer
         main = Main();
         data = UserDataManager.Instance;
         Assert.Equal("2500", main.homePanel.totalCoinText.text);
-        Assert.Equal(new object[] { 2500, 4321, 1, 700, 12 }, new object[] { data.Coin, data.BestScore, data.LifetimeSession, data.overallResult.score, data.overallResult.kills });
+        Assert.Equal(new object[] { 2500, 600, 4321, 1, 700, 12 }, new object[] { data.Coin, data.LifetimeCoins, data.BestScore, data.LifetimeSession, data.overallResult.score, data.overallResult.kills });
         Assert.True(data.unlockedItems.IsUnlocked("healthrecovery1"));
         Assert.True(data.costumeEquip.IsEquip("dark") && data.costumeEquip.IsUnlocked("dark"));
         Assert.True(data.dragonEquip.IsEquip("wingblast") && data.dragonEquip.IsUnlocked("wingblast"));

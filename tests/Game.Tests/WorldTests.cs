@@ -32,7 +32,10 @@ public class WorldTests : NewPlayer
         Assert.Equal(500, Coins);
         Assert.Equal("UNLOCKING WORLD...", UnlockedWorldPanel.Instance.messageText.text);
         Assert.Equal("SELECT", World("skykingdom").costText.text);
+        UnlockedWorldPanel.Instance.Close();   // closed at once, then the clip shows the unlocked world
+        UnlockedWorldPanel.Instance.Show(new PopupMessage(string.Empty, "UNLOCKED NEW WORLD!", "OK"), () => { });
         Play.Seconds(0.3f);
+        Assert.True(UnlockedWorldPanel.Instance.holder.activeSelf);
 
         Click(World("skykingdom"));
         Assert.Equal("ACTIVE", World("skykingdom").costText.text);
@@ -50,6 +53,10 @@ public class WorldTests : NewPlayer
         OpenWorlds(999, "", 100);
         Assert.Equal("100 / 500", World("skykingdom").progressionText.text);
         Click(World("skykingdom"));
+        UnlockWorldPanel.Instance.Close();
+        Click(World("skykingdom"));
+        Play.Seconds(0.3f);
+        Assert.True(UnlockWorldPanel.Instance.holder.activeSelf);
         UnlockWorldPanel.Instance.OnOkClick();
         Assert.Equal("NO KEY!", Popup().titleText.text);
         Ok();
@@ -61,5 +68,17 @@ public class WorldTests : NewPlayer
         Assert.Equal(999, Coins);
         Go(Ok, "ShopScene");
         Assert.Equal("COINS", Find<ShopPanel>().titleText.text);
+    }
+
+    // Escape goes back and leaves the hidden unlock panels be; J gives no key.
+    [Fact]
+    public void KeysNeitherCloseHiddenPanelsNorGiveTheKey()
+    {
+        OpenWorlds(0, "", 0);
+        foreach (KeyCode key in new[] { KeyCode.J, KeyCode.Escape }) Engine.PressKey(key);
+        Play.Frames(1);
+        Assert.False(UserDataManager.Instance.unlockedItems.IsUnlocked("skykingdomkey"));
+        Assert.False(UnlockWorldPanel.Instance.GetComponent<Animator>().GetBool("TransitionOut"));
+        Assert.False(UnlockedWorldPanel.Instance.GetComponent<Animator>().GetBool("TransitionOut"));
     }
 }

@@ -1,7 +1,7 @@
 // Stand-in for the Google Play Games plugin's platform (GooglePlayGames.PlayGamesPlatform): Activate
 // makes it the engine's Social platform; signing in succeeds as a local player; unlocking or
-// progressing an achievement and showing the achievements or leaderboards are written to the log and
-// answered with success while signed in (with failure otherwise, as the plugin does).
+// progressing an achievement, reporting a score and showing the achievements or leaderboards are
+// written to the log and answered with success while signed in (with failure otherwise, as the plugin does).
 using System;
 using System.Globalization;
 using GooglePlayGames.BasicApi;
@@ -56,6 +56,11 @@ namespace GooglePlayGames
         public void ReportProgress(string achievementID, double progress, Action<bool> callback)
         {
             Answer("report progress " + progress.ToString(CultureInfo.InvariantCulture) + " of achievement " + achievementID, callback);
+        }
+
+        public void ReportScore(long score, string board, Action<bool> callback)
+        {
+            Answer("report score " + score + " to " + board, callback);
         }
 
         public void ShowAchievementsUI()
