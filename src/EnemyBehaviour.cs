@@ -270,7 +270,7 @@ public class EnemyBehaviour : PoolObject
         }
         else
         {
-            nextAttackTime = Time.time - attackCooldown;
+            nextAttackTime = 0;
             healthBar.value -= damageTaken;
         }
     }

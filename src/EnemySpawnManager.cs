@@ -16,8 +16,8 @@ public class EnemySpawnManager : Manager<EnemySpawnManager>
     public class SpawnerProperties
     {
         /// <summary>
-        /// The min and max pairs are ranges set in the inspector; restTime, willSpawnEnemyCount and
-        /// enemyCount hold the running state of the current cycle.
+        /// The min and max pairs are ranges that LevelManager copies from each level's data; restTime,
+        /// willSpawnEnemyCount and enemyCount hold the running state of the current cycle.
         /// </summary>
         [SerializeField] internal float minRestTime, maxRestTime;
         [SerializeField] internal int minSpawnCount, maxSpawnCount;

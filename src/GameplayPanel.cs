@@ -211,6 +211,11 @@ public class GameplayPanel : MonoBehaviour
             tutorialButtonParticle = go;
             tutorialButtonParticle.SetActive(true);
         }
+        else
+        {
+            yield return new WaitForSeconds(duration);
+            Manager<PoolManager>.Instance.ReturnObject(go);
+        }
         yield return null;
     }
 
@@ -225,6 +230,7 @@ public class GameplayPanel : MonoBehaviour
     public void InitializeHealth(float value)
     {
         ClearHealthHolder();
+        hearts.Clear();
         for (int i = 0; i < value; i++)
         {
             GameObject h = Instantiate(heart, heartHolder.transform);

@@ -227,12 +227,9 @@ public class GameplayScreen : UI.Abstract.Screen<GameplayScreen>
             }
             if (NSDK.instance.IsReady())
             {
-                GameOver(2f, "ShowReviveOption:Video Is Not Available, Showing Interstitial...");
-                NSDK.instance.ShowInterstitial(() =>
-                {
-                    Singleton<NSDK>.Instance.ShowVideo(() => { onOkClick(); }, () => { GameOver(2f, "ShowReviveOption:Show Interstitial Fail"); });
-                });
+                NSDK.instance.ShowInterstitial();
             }
+            GameOver(2f, "ShowReviveOption:Video Is Not Available, Showing Interstitial...");
 
             if (TournamentManager.IsTournamentMode && TournamentManager.WillTournamentEndRecordData == 0)
             {

@@ -26,7 +26,7 @@ public class MA_PlayerSpawnerControl : MonoBehaviour {
 			if (nextSpawnTime < 0f) {
 				nextSpawnTime = AudioUtil.Time + 1;
 			}
-			if (Time.time >= nextSpawnTime) {
+			if (AudioUtil.Time >= nextSpawnTime) {
 				Player.SetActive(true);
 				nextSpawnTime = -1f;
 			}

@@ -277,7 +277,8 @@ public class PlayerController : MonoBehaviour
     IEnumerator DelayEnemyTutorialAttack()
     {
         yield return new WaitForSeconds(0.5f);
-        LeftRangeProperties.EnemyTargetTransform.GetComponent<EnemyBehaviour>().EnemyAnimator.SetTrigger("Attack");
+        if (LeftRangeProperties.EnemyTargetTransform)
+            LeftRangeProperties.EnemyTargetTransform.GetComponent<EnemyBehaviour>().EnemyAnimator.SetTrigger("Attack");
     }
     
     float DynamicRange(Transform farthestEnemyInRange)
@@ -389,7 +390,7 @@ public class PlayerController : MonoBehaviour
             
         // Spawn attack hit
         Singleton<CombatParticleSpawnManager>.Instance.Spawn(ParticleGroup.Combat, "attackhit", PlayerTransform, 
-            Quaternion.Euler(endPos - startPos));
+            Quaternion.LookRotation(endPos - startPos));
 
         MasterAudio.PlaySoundAndForget("attack_hit", 1f);
 

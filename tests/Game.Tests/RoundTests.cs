@@ -428,6 +428,41 @@ public class RoundTests
         });
     }
 
+    // Revive accepted with no rewarded video: the game ends (an interstitial shown if one is
+    // ready), and a video that turns up after it revives no one.
+    [Theory]
+    [InlineData(true)]
+    [InlineData(false)]
+    public void ReviveWithNoVideoEndsTheGame(bool interstitial)
+    {
+        Round.Prefs();
+        Round.Start();
+        EnemyBehaviour enemy = Round.Enemy();
+        Round.EndIntro();
+        for (int i = 0; i < 3; i++) { Round.Hit(enemy); Play.Seconds(0.8f); }
+        Play.Seconds(4);
+        BeltarixUnityWrapper.NAZARASDK.Mediation.init(null, null, interstitial ? new BeltarixUnityWrapper.InterstitialCallback() : null);
+        Screen<RevivePanel>.Instance.reviveButton.onClick.Invoke();
+        BeltarixUnityWrapper.NAZARASDK.Mediation.init(null, new BeltarixUnityWrapper.VideoCallback(), new BeltarixUnityWrapper.InterstitialCallback());
+        Play.Until(() =>
+        {
+            Assert.True(Play.ActiveScene != "GameScene" || Round.Player.CharacterAnimator.GetBool("Death"));
+            return Play.ActiveScene == "MainScene";
+        });
+    }
+
+    // A second InitializeHealth starts the hearts afresh: only the new, shown hearts are kept.
+    [Fact]
+    public void HealthInitializedAgainKeepsOnlyTheNewHearts()
+    {
+        Round.Prefs();
+        Round.Start();
+        Round.Panel.InitializeHealth(3);
+        List<Heart> hearts = Round.Field<List<Heart>>(Round.Panel, "hearts");
+        Assert.Equal(3, hearts.Count);
+        Assert.All(hearts, h => Assert.True(h.gameObject.activeInHierarchy));
+    }
+
     // Every second game over shows an ad: a video, next time an interstitial.
     [Fact]
     public void EverySecondGameOverShowsAnAd()

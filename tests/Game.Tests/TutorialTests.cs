@@ -64,6 +64,31 @@ public class TutorialTests
         Assert.NotEmpty(Round.Enemies);
     }
 
+    // A miss in the tutorial with no enemy in the left range: no enemy to strike back, and nothing
+    // thrown; the tutorial goes on.
+    [Fact]
+    public void TutorialMissWithNoEnemyOnTheLeft()
+    {
+        Round.Prefs(tutorialDone: false);
+        Round.Start();
+        Round.EndIntro();
+        TutorialScreen tutorial = Screen<TutorialScreen>.Instance;
+        for (int i = 0; i < 20 && tutorial.CurrentTutorialIndex < 4; i++)
+        {
+            if (tutorial.nextTutorialButton.activeSelf) tutorial.NextTutorial();
+            else if (tutorial.CurrentTutorialIndex == 3) Round.Punch(left: false);
+            Play.Seconds(1);
+        }
+        Assert.Null(Round.Player.PlayerControl.LeftRangeProperties.EnemyTargetTransform);
+        using (var logs = new Logs())
+        {
+            Round.Punch(left: false);                                       // step 4: nothing on the right
+            Play.Seconds(1);
+            Assert.False(logs.Has("Exception"));
+        }
+        Assert.Equal(5, tutorial.CurrentTutorialIndex);
+    }
+
     // The main screen asks to play the tutorial: SKIP marks it and its payout done; YES plays it.
     [Theory]
     [InlineData(true)]

@@ -214,7 +214,7 @@ namespace UI.Panel
 					base.StartCoroutine(this.DelaySpawnOrb(this.scoreText.transform, this.keyImage.transform, this.scoreOrbParticleConfig, default(Vector3)));
 				}
 			}
-			this.payoutButtons.competeButton.gameObject.SetActive(TournamentManager.IsTournamentMode);
+			this.payoutButtons.competeButton.gameObject.SetActive(TournamentManager.IsTournamentMode && this.payoutButtons.mainMenuButton.gameObject.activeSelf);
 			this.payoutButtons.playButton.gameObject.SetActive(!TournamentManager.IsTournamentMode);
 			if (!TutorialManager.IsTutorialPayoutDone)
 			{
