@@ -225,11 +225,13 @@ public class GameplayScreen : UI.Abstract.Screen<GameplayScreen>
                 Singleton<NSDK>.Instance.ShowVideo(() => { onOkClick(); }, () => { GameOver(2f, "ShowReviveOption:Show Video Fail"); });
                 return;
             }
-            if (NSDK.instance.IsReady())
+            if (!NSDK.instance.IsReady() || !NSDK.instance.ShowInterstitial(() =>
+                {
+                    Singleton<NSDK>.Instance.ShowVideo(() => { onOkClick(); }, () => { GameOver(2f, "ShowReviveOption:Show Interstitial Fail"); });
+                }, () => { GameOver(2f, "ShowReviveOption:Show Interstitial Fail"); }))
             {
-                NSDK.instance.ShowInterstitial();
+                GameOver(2f, "ShowReviveOption:Video And Interstitial Are Not Available");
             }
-            GameOver(2f, "ShowReviveOption:Video Is Not Available, Showing Interstitial...");
 
             if (TournamentManager.IsTournamentMode && TournamentManager.WillTournamentEndRecordData == 0)
             {

@@ -428,12 +428,12 @@ public class RoundTests
         });
     }
 
-    // Revive accepted with no rewarded video: the game ends (an interstitial shown if one is
-    // ready), and a video that turns up after it revives no one.
+    // Revive accepted with no rewarded video: a ready interstitial, then a video that turns up
+    // after it, revive the player and the game goes on; with no ad at all the game ends.
     [Theory]
     [InlineData(true)]
     [InlineData(false)]
-    public void ReviveWithNoVideoEndsTheGame(bool interstitial)
+    public void ReviveWithNoVideoGoesThroughAnInterstitialOrEndsTheGame(bool interstitial)
     {
         Round.Prefs();
         Round.Start();
@@ -444,11 +444,14 @@ public class RoundTests
         BeltarixUnityWrapper.NAZARASDK.Mediation.init(null, null, interstitial ? new BeltarixUnityWrapper.InterstitialCallback() : null);
         Screen<RevivePanel>.Instance.reviveButton.onClick.Invoke();
         BeltarixUnityWrapper.NAZARASDK.Mediation.init(null, new BeltarixUnityWrapper.VideoCallback(), new BeltarixUnityWrapper.InterstitialCallback());
-        Play.Until(() =>
+        if (interstitial)
         {
-            Assert.True(Play.ActiveScene != "GameScene" || Round.Player.CharacterAnimator.GetBool("Death"));
-            return Play.ActiveScene == "MainScene";
-        });
+            Play.Seconds(8);
+            Assert.Equal("GameScene", Play.ActiveScene);
+            Assert.Equal(1, Round.Player.PlayerHealth);
+        }
+        else
+            Play.Until(() => Play.ActiveScene == "MainScene");
     }
 
     // A second InitializeHealth starts the hearts afresh: only the new, shown hearts are kept.
