@@ -216,11 +216,14 @@ public class ATNetwork : Singleton<ATNetwork>
             return;
         }
 
-        Application.RequestAdvertisingIdentifierAsync((id, withTracking, e) =>
+        if (!Application.RequestAdvertisingIdentifierAsync((id, withTracking, e) =>
         {
             credential.AdvertisingId = id;
-        });
-        onComplete.Invoke();
+            onComplete.Invoke();
+        }))
+        {
+            onComplete.Invoke();
+        }
     }
     private void Registration(System.Action<bool> onComplete)
     {

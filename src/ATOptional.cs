@@ -116,12 +116,13 @@ public class ATOptional<T> where T : new()
 			var value = enumerator.Current.Value;
 			
 			// Each inner map becomes a braced group, e.g. "opt":{"a":"b"} in JSON or opt={a=b} in
-			// the query string; only the outer key is escaped here because the inner call already
-			// escaped the inner pairs.
+			// the query string, where the whole group, its escaped inner pairs and their & included,
+			// is escaped once more as the value of the outer key.
 			string childParameter = "{" + GetStringParamters(value, childStringFormat, isEscapeURL) + "}";
 			if(isEscapeURL)
 			{
 				key = WWW.EscapeURL(key);
+				childParameter = WWW.EscapeURL(childParameter);
 			}
 			
 			parameters[count++] = string.Format(stringFormat, key, childParameter);
@@ -146,6 +147,10 @@ public class ATOptional<T> where T : new()
 			{
 				key = WWW.EscapeURL(key);
 				value = WWW.EscapeURL(value);
+			}
+			else
+			{
+				value = value.Replace("\\", "\\\\").Replace("\"", "\\\"");
 			}
 			
 			parameters[count++] = string.Format(stringFormat, key, value);

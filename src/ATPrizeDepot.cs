@@ -78,6 +78,7 @@ public class ATPrizeDepot : Singleton<ATPrizeDepot> {
 
     public void Clear() {
         PlayerPrefs.DeleteKey(PrizeCollectionKeyName);
+        prizeCollection = null;
     }
 
     public GetPrizeDetailsResponse[] GetPrizes() {

@@ -66,7 +66,7 @@ public class GetMatchListResponse_PlayerGeneratedMatch : ATDefinition<GetMatchLi
     public long dateStart;
     public string imageUrl;
     public string matchId;
-    public int playerAtteptsPerMatch;
+    public int playerAttemptsPerMatch;
     public int playersPerMatch;
     public string subtitle;
     public string title;

@@ -59,7 +59,7 @@ public class FulfillPrizeListRequest : ATDefinition<FulfillPrizeListRequest>
 public class FulfillPrizeListResponse : ATDefinition<FulfillPrizeListResponse>
 {
     public string externalPlayerId;
-    public string failedAwardedPrizeIds;
+    public string[] failedAwardedPrizeIds;
     public FulfillPrizeListResponse_FulfilledPrize[] prizes;
 }
 

@@ -32,7 +32,7 @@ public class Crypto
     {
         RsaKeyParameters BPubKeyParam = (RsaKeyParameters)PublicKeyFactory.CreateKey(Convert.FromBase64String(publicKey));
         RSAParameters UPubKeyParam = Org.BouncyCastle.Security.DotNetUtilities.ToRSAParameters(BPubKeyParam);
-        RSACryptoServiceProvider cipher = new RSACryptoServiceProvider();
+        using RSACryptoServiceProvider cipher = new RSACryptoServiceProvider();
         cipher.ImportParameters(UPubKeyParam);
         // Passing false selects PKCS#1 v1.5, which caps the UTF-8 payload at the key's byte length
         // minus 11, e.g. 256 − 11 = 245 bytes for a 2048-bit key. Each call yields a different
@@ -53,7 +53,7 @@ public class Crypto
         // PKCS#8 output does.
         RsaPrivateCrtKeyParameters BPrivKeyParam = (RsaPrivateCrtKeyParameters)PrivateKeyFactory.CreateKey(Convert.FromBase64String(privateKey));
         RSAParameters UPrivKeyParam = Org.BouncyCastle.Security.DotNetUtilities.ToRSAParameters(BPrivKeyParam);
-        RSACryptoServiceProvider cipher = new RSACryptoServiceProvider();
+        using RSACryptoServiceProvider cipher = new RSACryptoServiceProvider();
         cipher.ImportParameters(UPrivKeyParam);
         byte[] plainbytes = cipher.Decrypt(Convert.FromBase64String(encryptedPayload), false);
 

@@ -119,9 +119,7 @@ public class HTTPManager : Singleton<HTTPManager>
 		}
 
 		Debug.Log(requestType + " RESPONSE: " + requestString + "\nOUTPUT:\n" + www.downloadHandler.text);
-		// A delegate bound to a static method has a null Target, so such callbacks are never
-		// invoked here.
-		if (resultCallback != null && resultCallback.Target != null)
+		if (resultCallback != null)
 		{
 			resultCallback.Invoke(result);
 		}

@@ -117,6 +117,13 @@ public class PrizeListPanel : PanelManager<PrizeListPanel>
                     onChangePrize(index);
                 });
             }
+            if (onSaveAllChanges != null)
+            {
+                AssignButton(lc.view.saveAllButton, delegate {
+                    Hide();
+                    onSaveAllChanges(GetPrizeBundles());
+                });
+            }
         }
     }
 

@@ -76,6 +76,7 @@ public class TournamentListContent : PanelContent {
         // GetTournamentRequestData.
         view.dateEndText.contentType = InputField.ContentType.IntegerNumber;
         view.dateStartText.contentType = InputField.ContentType.IntegerNumber;
+        view.maxMatchesText.contentType = InputField.ContentType.IntegerNumber;
         view.matchesPerPlayerText.contentType = InputField.ContentType.IntegerNumber;
         view.playerAttemptsPerMatchText.contentType = InputField.ContentType.IntegerNumber;
         view.playersPerMatchText.contentType = InputField.ContentType.IntegerNumber;
@@ -91,7 +92,7 @@ public class TournamentListContent : PanelContent {
             view.dateStartText.text.ToLong(), view.dateEndText.text.ToLong(),
             prizeBundles,
             view.maxMatchesText.text.ToInt(), view.matchesPerPlayerText.text.ToInt(), view.playersPerMatchText.text.ToInt(), view.playerAttemptsPerMatchText.text.ToInt()
-        );
+        ) { subtitle = view.subtitleText.text, scoreType = view.scoreTypeText.text, winType = view.winTypeText.text, generateAccessKey = view.generateAccessKeyToggle.isOn };
     }
 
     /// <summary>

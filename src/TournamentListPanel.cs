@@ -62,13 +62,19 @@ public class TournamentListPanel : PanelManager<TournamentListPanel>
                 onAddPrizeBundle(tournament.prizeBundles);
             });
         }
-        AssignButton(lc.view.generatePrizeBundleButton, delegate {
-            onGeneratePrizeBundle();
-        });
-        AssignButton(lc.view.addButton, delegate {
-            Hide();
-            onAddTournament(lc.GetTournamentRequestData(tournament.prizeBundles));
-        });
+        if (onGeneratePrizeBundle != null)
+        {
+            AssignButton(lc.view.generatePrizeBundleButton, delegate {
+                onGeneratePrizeBundle();
+            });
+        }
+        if (onAddTournament != null)
+        {
+            AssignButton(lc.view.addButton, delegate {
+                Hide();
+                onAddTournament(lc.GetTournamentRequestData(tournament.prizeBundles));
+            });
+        }
     }
 
     public void ShowTournamentList(GetTournamentListResponse_Tournament[] tournamentList, Action<string> onSelectTournament = null, Action<string> onEnterTournament = null, Action<string> onCloseTournament = null, Action<GetTournamentListResponse_PrizeBundle[]> onPrizeBundles = null, Action onClose = null)
@@ -89,11 +95,14 @@ public class TournamentListPanel : PanelManager<TournamentListPanel>
             TournamentListContent lc = InstantiateContent<TournamentListContent>(view.tournamentListContent.gameObject);
             tournamentListContents.Add(lc);
             lc.Load(tournamentData);
-            AssignButton(lc.view.selectButton, delegate {
-                Hide();
-                onSelectTournament(tournamentData.tournamentId);
-            });
-            if (tournamentData.canEnter)
+            if (onSelectTournament != null)
+            {
+                AssignButton(lc.view.selectButton, delegate {
+                    Hide();
+                    onSelectTournament(tournamentData.tournamentId);
+                });
+            }
+            if (tournamentData.canEnter && onEnterTournament != null)
             {
                 AssignButton(lc.view.enterButton, delegate {
                     Hide();
@@ -106,10 +115,13 @@ public class TournamentListPanel : PanelManager<TournamentListPanel>
                     onPrizeBundles(tournamentData.prizeBundles);
                 });
             }
-            AssignButton(lc.view.closeButton, delegate {
-                Hide();
-                onCloseTournament(tournamentData.tournamentId);
-            });
+            if (onCloseTournament != null)
+            {
+                AssignButton(lc.view.closeButton, delegate {
+                    Hide();
+                    onCloseTournament(tournamentData.tournamentId);
+                });
+            }
         }
     }
 
@@ -129,17 +141,20 @@ public class TournamentListPanel : PanelManager<TournamentListPanel>
         TournamentListContent lc = InstantiateContent<TournamentListContent>(view.tournamentListContent.gameObject);
         tournamentListContents.Add(lc);
         lc.Load(tournamentData);
-        if (tournamentData.canEnter)
+        if (tournamentData.canEnter && onEnterTournament != null)
         {
             AssignButton(lc.view.enterButton, delegate {
                 Hide();
                 onEnterTournament(tournamentData.tournamentId);
             });
         }
-        AssignButton(lc.view.closeButton, delegate {
-            Hide();
-            onCloseTournament(tournamentData.tournamentId);
-        });
+        if (onCloseTournament != null)
+        {
+            AssignButton(lc.view.closeButton, delegate {
+                Hide();
+                onCloseTournament(tournamentData.tournamentId);
+            });
+        }
     }
 
     public void ShowMatchList(GetMatchListResponse_Match[] matchList, Action<string> onSelect = null, Action<string> onEnter = null, Action<string> onSubmitScore = null, Action onPrizeBundle = null, Action onClose = null)
@@ -160,20 +175,26 @@ public class TournamentListPanel : PanelManager<TournamentListPanel>
             TournamentListContent lc = InstantiateContent<TournamentListContent>(view.tournamentListContent.gameObject);
             tournamentListContents.Add(lc);
             lc.Load(matchData);
-            AssignButton(lc.view.selectButton, delegate {
-                Hide();
-                onSelect(matchData.matchId);
-            });
-            if (matchData.canEnter)
+            if (onSelect != null)
+            {
+                AssignButton(lc.view.selectButton, delegate {
+                    Hide();
+                    onSelect(matchData.matchId);
+                });
+            }
+            if (matchData.canEnter && onEnter != null)
             {
                 AssignButton(lc.view.enterButton, delegate {
                     Hide();
                     onEnter(matchData.matchId);
                 });
             }
-            AssignButton(lc.view.scoreButton, delegate {
-                onSubmitScore(matchData.matchId);
-            });
+            if (onSubmitScore != null)
+            {
+                AssignButton(lc.view.scoreButton, delegate {
+                    onSubmitScore(matchData.matchId);
+                });
+            }
         }
     }
 
@@ -193,26 +214,32 @@ public class TournamentListPanel : PanelManager<TournamentListPanel>
         TournamentListContent lc = InstantiateContent<TournamentListContent>(view.tournamentListContent.gameObject);
         tournamentListContents.Add(lc);
         lc.Load(matchData);
-        if (matchData.canEnter)
+        if (matchData.canEnter && onEnter != null)
         {
             AssignButton(lc.view.enterButton, delegate {
                 Hide();
                 onEnter(matchData.matchId);
             });
         }
-        if(matchData.awardedPrizes != null && matchData.awardedPrizes.Length > 0)
+        if(matchData.awardedPrizes != null && matchData.awardedPrizes.Length > 0 && onAwardedPrizes != null)
         {
             AssignButton(lc.view.prizeAwardedButton, delegate {
                 onAwardedPrizes(matchData);
             });
         }
-        AssignButton(lc.view.scoreButton, delegate {
-            onSubmitScore(matchData.matchId);
-        });
-        AssignButton(lc.view.leaderboardButton, delegate {
-            Hide();
-            onLeaderboards(matchData);
-        });
+        if (onSubmitScore != null)
+        {
+            AssignButton(lc.view.scoreButton, delegate {
+                onSubmitScore(matchData.matchId);
+            });
+        }
+        if (onLeaderboards != null)
+        {
+            AssignButton(lc.view.leaderboardButton, delegate {
+                Hide();
+                onLeaderboards(matchData);
+            });
+        }
     }
 
     [Serializable]

@@ -203,6 +203,11 @@ public class TournamentPanel : Screen<TournamentPanel>
 
             ClaimPrize(uPrize, (pdr) =>
             {
+                if (pdr == null)
+                {
+                    return;
+                }
+
                 print("AWARD " + uPrize.prizeTitle.GetAmount());
 
                 Action action = () =>
@@ -440,7 +445,7 @@ public class TournamentPanel : Screen<TournamentPanel>
             Text prizeNameText = prizeDetailGameObject.transform.GetChild(2).GetComponent<Text>();
 
             rankRewardText.text = prizeBundle.rankFrom == prizeBundle.rankTo ? prizeBundle.rankFrom.ToOrdinal() : string.Format("{0} - {1}", prizeBundle.rankFrom.ToOrdinal(), prizeBundle.rankTo.ToOrdinal());
-            prizeNameText.text = prizeDetail.title.GetAmount().ToString();
+            prizeNameText.text = prizeDetail != null ? prizeDetail.title.GetAmount().ToString() : string.Empty;
         }
     }
 

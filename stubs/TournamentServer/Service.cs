@@ -619,8 +619,7 @@ namespace TournamentServer
             return new JObject { ["externalPlayerId"] = p.Id, ["failedAwardedPrizeIds"] = new JArray(failed), ["prizes"] = results };
         }
 
-        /// <summary>CLAIMED -> FULFILLED. failedAwardedPrizeIds is one comma-separated string, as the game's
-        /// FulfillPrizeListResponse declares it (a string, unlike the claim response's array).</summary>
+        /// <summary>CLAIMED -> FULFILLED; unknown, foreign or not claimed ids fail.</summary>
         private JToken Fulfill(Player p, JObject b)
         {
             var failed = new List<string>();
@@ -630,7 +629,7 @@ namespace TournamentServer
                 if (a.Status == "CLAIMED") { a.Status = "FULFILLED"; results.Add(PrizeResult(a, "FULFILLED")); }
                 else failed.Add(a.Id);
             }
-            return new JObject { ["externalPlayerId"] = p.Id, ["failedAwardedPrizeIds"] = string.Join(",", failed), ["prizes"] = results };
+            return new JObject { ["externalPlayerId"] = p.Id, ["failedAwardedPrizeIds"] = new JArray(failed), ["prizes"] = results };
         }
         #endregion
 

@@ -226,6 +226,9 @@ public class AdminTests : IDisposable
         Press(Object.FindObjectOfType<PrizeListPanel>().view.closeButton);
         form = Tournaments().Single();
         form.view.titleText.text = title;
+        form.view.subtitleText.text = "Sub";
+        form.view.scoreTypeText.text = "INDIVIDUAL";
+        form.view.winTypeText.text = "LOWEST";
         Press(form.view.addPrizeBundleButton);
         Press(Prizes().Single().view.changePrizeButton);
         Press(Prizes().Single(r => r.view.titleText.text == "Cup " + id).view.selectButton);
@@ -239,7 +242,8 @@ public class AdminTests : IDisposable
         Assert.Equal("Cup " + id, Prizes().Last().view.prizesText.text);
         Press(Tournament(title).view.selectButton);
         Until("LOADING TOURNAMENT DETAILS COMPLETED");
-        Assert.Equal("CUMULATIVE", Tournaments().Single().view.scoreTypeText.text);
+        TournamentListContent details = Tournaments().Single();
+        Assert.Equal(new[] { "Sub", "INDIVIDUAL", "LOWEST" }, new[] { details.view.subtitleText.text, details.view.scoreTypeText.text, details.view.winTypeText.text });
         Press(Tournaments().Single().view.enterButton);
         Until("LOADING MATCH DETAILS COMPLETED");
         Assert.Equal("9999", Tournaments().Single().view.attemptsRemainingText.text);
@@ -263,6 +267,29 @@ public class AdminTests : IDisposable
         Press(View.liveTournamentListButton);
         Until("LOADING LIVE TOURNAMENTS COMPLETED");
         Assert.Null(Tournament(title));
+    }
+
+    // The bundle editor's save all hands back the edited bundles; a callback left out leaves its
+    // button hidden.
+    [Fact]
+    public void SaveAllAndButtonsOnlyForTheCallbacksGiven()
+    {
+        Start();
+        ATAdmin.AddTournament_PrizeBundle[] saved = null;
+        Object.FindObjectOfType<PrizeListPanel>().Load(new[] { ATAdmin.AddTournament_PrizeBundle.Default() }, null, bundles => saved = bundles);
+        Prizes().Single().view.titleText.text = "Gold";
+        Press(Prizes().Single().view.saveAllButton);
+        Assert.Equal("Gold", saved.Single().title);
+
+        var panel = Object.FindObjectOfType<TournamentListPanel>();
+        var details = new GetMatchDetailsResponse { canEnter = true, awardedPrizes = new[] { new GetMatchDetailsResponse_AwardedPrize() }, tournamentDetails = new GetMatchDetailsResponse_TournamentDetails() };
+        foreach (Action show in new Action[] { () => panel.ShowAddTournament(ATAdmin.AddTournamentRequest.Default()),
+                 () => panel.ShowTournamentList(new[] { new GetTournamentListResponse_Tournament { canEnter = true } }), () => panel.ShowMatchDetails(details) })
+        {
+            show();
+            Play.Frames(1);
+            Assert.DoesNotContain(Tournaments().Single().GetComponentsInChildren<Button>(true), b => b.gameObject.activeInHierarchy);
+        }
     }
 
     // Job 5: match list, details, enter, submit, leaderboard, claim an awarded prize.

@@ -22,6 +22,30 @@ public class TournamentServiceTests
             Assert.DoesNotContain("Registration Completed", logged);
         }
     }
+
+    static string answer;
+    static void Answer(string text) { answer = text; }
+
+    // Bodies and queries as the service reads them, its answers as the game reads them, and a
+    // static method as a request's callback.
+    [Fact]
+    public void RequestsAndAnswersKeepTheirShape()
+    {
+        using (var scope = new ServiceScope())
+        {
+            var net = AT.Get<ATNetwork>();
+            Play.Until(() => net.IsAuthenticated);
+            Assert.Equal(string.Empty, AT.Await<string>(done => net.UpdatePlayer(new UpdatePlayerRequestOptional().SetPlayerName("Ra\"vi\\"), done)));
+            var fulfilled = AT.Await<FulfillPrizeListResponse>(done => net.FulfillPrizes(new FulfillPrizeListRequest(new[] { "no-such-prize" }), done));
+            Assert.Contains("no-such-prize", fulfilled.failedAwardedPrizeIds);
+            Assert.Equal("?playerAttributes=" + WWW.EscapeURL("{json=notnull&level=5}"), new EnterTournamentRequestOptional().SetPlayerAttributes("level", "5").ToEscapeURL());
+            Assert.Contains("\"playerAttemptsPerMatch\":3", GetMatchListResponse_PlayerGeneratedMatch.FromJson("{\"playerAttemptsPerMatch\":3}").ToJson());
+
+            answer = null;
+            AT.Get<HTTPManager>().GetRequest(scope.Server.UpdateUrl, null, string.Empty, Answer);
+            Play.Until(() => answer != null);
+        }
+    }
 }
 
 // A tournament stand-in of the test's own, the settings pointing at it (as start.sh points them),

@@ -165,7 +165,7 @@ public class TournamentTests
     [Fact]
     public void Job6_APrizeWonInAClosedTournamentIsClaimed()
     {
-        using (new ServiceScope())
+        using (var scope = new ServiceScope())
         {
             string prizeId = AT.AddTournament("Cup", "100 COINS");
             Play.Until(() => Net.IsAuthenticated);
@@ -173,7 +173,18 @@ public class TournamentTests
             AT.Submit(300);
             AT.CloseLive();
 
+            // A claim that fails (the service gone before it arrives) awards nothing.
             int coins = AT.Get<UserDataManager>().Coin;
+            Application.LogCallback cut = (text, stack, type) => { if (text.StartsWith("POST REQUEST") && text.Contains("/prizes/claim")) scope.Restart(); };
+            Application.logMessageReceived += cut;
+            var logged = AT.Log();
+            Play.Start("TournamentScene");
+            Play.Until(() => logged.Any(l => l.Contains("HTTP POST ERROR")));
+            Application.logMessageReceived -= cut;
+            Play.Seconds(1);
+            Assert.Null(AT.Popup());
+            Assert.Equal(coins, AT.Get<UserDataManager>().Coin);
+
             Play.Start("TournamentScene");
             Play.Until(() => AT.Popup() == "YOU HAVE WON\n100 COINS FROM Cup TOURNAMENT");
             AT.ClosePopup();
@@ -184,6 +195,8 @@ public class TournamentTests
 
             Engine.Reset();
             Assert.Equal("100 COINS", AT.Get<ATPrizeDepot>().GetPrizeDetails(prizeId).title);
+            AT.Get<ATPrizeDepot>().Clear();
+            Assert.Null(AT.Get<ATPrizeDepot>().GetPrizeDetails(prizeId));
         }
     }
 
