@@ -502,7 +502,7 @@ public class ATSampleFlowHelper {
 
     public static void ClaimPrize(string prizeId, Action<bool> onComplete) {
         Singleton<ATNetwork>.Instance.ClaimPrizes(new ClaimPrizeListRequest(new[] {prizeId}), cpr => {
-            onComplete(cpr != null);
+            onComplete(cpr != null && (cpr.failedAwardedPrizeIds == null || cpr.failedAwardedPrizeIds.Length == 0));
         });
     }
 

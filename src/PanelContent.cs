@@ -16,8 +16,10 @@ public abstract class PanelContent : MonoBehaviour {
     }
 
     protected void AssignToggle(Toggle toggle, bool isToggled, bool canEdit = false) {
-        // The listener shows or hides the check graphic to match the new value. It is added before
-        // isOn is set, so the graphic follows that assignment as well.
+        // The listener shows or hides the check graphic to match the new value. It replaces the one
+        // an earlier load added, and is added before isOn is set, so the graphic follows that
+        // assignment as well.
+        toggle.onValueChanged.RemoveAllListeners();
         toggle.onValueChanged.AddListener(willToggle => toggle.graphic.gameObject.SetActive(willToggle));
         toggle.isOn = isToggled;
         toggle.transform.parent.gameObject.SetActive(true);

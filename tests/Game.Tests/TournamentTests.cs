@@ -184,6 +184,7 @@ public class TournamentTests
             Play.Seconds(1);
             Assert.Null(AT.Popup());
             Assert.Equal(coins, AT.Get<UserDataManager>().Coin);
+            Assert.False(AT.Await<bool>(done => ATSampleFlowHelper.ClaimPrize("no-such-prize", done)));
 
             Play.Start("TournamentScene");
             Play.Until(() => AT.Popup() == "YOU HAVE WON\n100 COINS FROM Cup TOURNAMENT");
