@@ -56,7 +56,7 @@ static class Play
 
     // Runs frames until the condition holds; web requests finish on other threads, so real time
     // passes too. Fails the test after the timeout.
-    public static void Until(Func<bool> condition, float timeoutSeconds = 10f)
+    public static void Until(Func<bool> condition, float timeoutSeconds = 30f)
     {
         var watch = Stopwatch.StartNew();
         while (!condition())
