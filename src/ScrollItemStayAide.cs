@@ -84,9 +84,8 @@ public class ScrollItemStayAide
         if (isShown)
         {
             currentDetailRect.gameObject.SetActive(true);
-            RectOffset rectOffset = padding;
-            int leftX = rectOffset.left;
-            int rightX = rectOffset.right;
+            int leftX = padding.left;
+            int rightX = padding.right;
             if (isTop)
             {
                 currentDetailRect.pivot = new Vector2(0, 1);

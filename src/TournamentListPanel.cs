@@ -137,22 +137,21 @@ public class TournamentListPanel : PanelManager<TournamentListPanel>
         //clear
         tournamentListContents.DestroyAll();
 
-        var tournamentData = tournament;
         TournamentListContent lc = InstantiateContent<TournamentListContent>(view.tournamentListContent.gameObject);
         tournamentListContents.Add(lc);
-        lc.Load(tournamentData);
-        if (tournamentData.canEnter && onEnterTournament != null)
+        lc.Load(tournament);
+        if (tournament.canEnter && onEnterTournament != null)
         {
             AssignButton(lc.view.enterButton, delegate {
                 Hide();
-                onEnterTournament(tournamentData.tournamentId);
+                onEnterTournament(tournament.tournamentId);
             });
         }
         if (onCloseTournament != null)
         {
             AssignButton(lc.view.closeButton, delegate {
                 Hide();
-                onCloseTournament(tournamentData.tournamentId);
+                onCloseTournament(tournament.tournamentId);
             });
         }
     }
@@ -210,34 +209,33 @@ public class TournamentListPanel : PanelManager<TournamentListPanel>
         //clear
         tournamentListContents.DestroyAll();
 
-        var matchData = match;
         TournamentListContent lc = InstantiateContent<TournamentListContent>(view.tournamentListContent.gameObject);
         tournamentListContents.Add(lc);
-        lc.Load(matchData);
-        if (matchData.canEnter && onEnter != null)
+        lc.Load(match);
+        if (match.canEnter && onEnter != null)
         {
             AssignButton(lc.view.enterButton, delegate {
                 Hide();
-                onEnter(matchData.matchId);
+                onEnter(match.matchId);
             });
         }
-        if(matchData.awardedPrizes != null && matchData.awardedPrizes.Length > 0 && onAwardedPrizes != null)
+        if(match.awardedPrizes != null && match.awardedPrizes.Length > 0 && onAwardedPrizes != null)
         {
             AssignButton(lc.view.prizeAwardedButton, delegate {
-                onAwardedPrizes(matchData);
+                onAwardedPrizes(match);
             });
         }
         if (onSubmitScore != null)
         {
             AssignButton(lc.view.scoreButton, delegate {
-                onSubmitScore(matchData.matchId);
+                onSubmitScore(match.matchId);
             });
         }
         if (onLeaderboards != null)
         {
             AssignButton(lc.view.leaderboardButton, delegate {
                 Hide();
-                onLeaderboards(matchData);
+                onLeaderboards(match);
             });
         }
     }

@@ -199,25 +199,23 @@ public class TournamentPanel : Screen<TournamentPanel>
                 return;
             }
 
-            var uPrize = unclaimedPrize;
-
-            ClaimPrize(uPrize, (pdr) =>
+            ClaimPrize(unclaimedPrize, (pdr) =>
             {
                 if (pdr == null)
                 {
                     return;
                 }
 
-                print("AWARD " + uPrize.prizeTitle.GetAmount());
+                print("AWARD " + unclaimedPrize.prizeTitle.GetAmount());
 
                 Action action = () =>
                 {
-                    Singleton<UserDataManager>.Instance.Coin += uPrize.prizeTitle.GetAmount();
+                    Singleton<UserDataManager>.Instance.Coin += unclaimedPrize.prizeTitle.GetAmount();
                 };
 
-                Singleton<GenericPopupManager>.Instance.Show(new PopupMessage("CONGRATULATIONS", string.Format("YOU HAVE WON\n{0} FROM {1} TOURNAMENT", uPrize.prizeTitle, match.title), "OK", awardSprite), action, null, action, true, false);
+                Singleton<GenericPopupManager>.Instance.Show(new PopupMessage("CONGRATULATIONS", string.Format("YOU HAVE WON\n{0} FROM {1} TOURNAMENT", unclaimedPrize.prizeTitle, match.title), "OK", awardSprite), action, null, action, true, false);
 
-                AnalyticsData.SendRewardClaim(uPrize.prizeTitle.GetAmount());
+                AnalyticsData.SendRewardClaim(unclaimedPrize.prizeTitle.GetAmount());
             });
         });
     }

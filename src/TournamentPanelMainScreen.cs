@@ -143,7 +143,7 @@ public class TournamentPanelMainScreen : TournamentPanel
                 Destroy(go, duration);
 
                 // calculate earned
-                var earned = (int)Mathf.Lerp(startTotal, endTotal, (float)i / (float)c);
+                var earned = (int)Mathf.Lerp(startTotal, endTotal, (float)i / c);
                 StartCoroutine(SpawningEndOrb(duration, toScreenSpace, earned));
             }
 
