@@ -22,9 +22,7 @@ public static class ATExtensions
 
         int jsonLastIndex = sourceJson.LastIndexOf("}");
         int appendStartIndex = appendJson.IndexOf("{") + 1;
-        string str = sourceJson.Substring(0, jsonLastIndex) + ", " + appendJson.Substring(appendStartIndex, appendJson.Length - appendStartIndex);
-
-        return str;
+        return sourceJson.Substring(0, jsonLastIndex) + ", " + appendJson.Substring(appendStartIndex, appendJson.Length - appendStartIndex);
     }
     public static bool HasValue(this string text)
     {

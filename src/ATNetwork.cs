@@ -227,8 +227,7 @@ public class ATNetwork : Singleton<ATNetwork>
     }
     private void Registration(System.Action<bool> onComplete)
     {
-        bool _isRegistered = IsRegistered;
-        if (!_isRegistered)
+        if (!IsRegistered)
         {
             credential.keyPair = KeyPair.Generate(1024);
             credential.encrpytedClientKeyRequest = Crypto.Encrypt(ServerPublicKey, credential.keyPair.Public);
@@ -257,8 +256,7 @@ public class ATNetwork : Singleton<ATNetwork>
     }
     private void Authentication(System.Action<bool> onComplete)
     {
-        bool _isAuthenticated = IsAuthenticated;
-        if (!_isAuthenticated)
+        if (!IsAuthenticated)
         {
             Authenticate(new AuthPlayerRequest(credential.AdvertisingId, credential.EncryptedTokenRequest), new AuthPlayerRequestOptional(), (ar) =>
             {
