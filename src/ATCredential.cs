@@ -9,7 +9,7 @@ public class ATCredential
 {
     public KeyPair      keyPair;
     
-    public string encrpytedClientKeyRequest = string.Empty;
+    public string encryptedClientKeyRequest = string.Empty;
     public string sessionId = string.Empty;
 
     public const string GamePublicKey ="YOUR_GAME_PUBLIC_KEY";

@@ -230,9 +230,9 @@ public class ATNetwork : Singleton<ATNetwork>
         if (!IsRegistered)
         {
             credential.keyPair = KeyPair.Generate(1024);
-            credential.encrpytedClientKeyRequest = Crypto.Encrypt(ServerPublicKey, credential.keyPair.Public);
+            credential.encryptedClientKeyRequest = Crypto.Encrypt(ServerPublicKey, credential.keyPair.Public);
             
-            RegisterPlayer(new RegisterPlayerRequest(credential.AdvertisingId, credential.encrpytedClientKeyRequest), (rr) =>
+            RegisterPlayer(new RegisterPlayerRequest(credential.AdvertisingId, credential.encryptedClientKeyRequest), (rr) =>
             {
                 if (rr != null)
                 {

@@ -70,7 +70,7 @@ public class ATOptional<T> where T : new()
 		int count = 0;
 		if(stringParameters.Count > 0)
 		{
-			strings[count++] = GetStringParamters(stringParameters, "{0}={1}", true);
+			strings[count++] = GetStringParameters(stringParameters, "{0}={1}", true);
 		}
 		if(intParameters.Count > 0)
 		{
@@ -78,7 +78,7 @@ public class ATOptional<T> where T : new()
 		}
 		if(string2Parameters.Count > 0)
 		{
-			strings[count++] = GetString2Paramters(string2Parameters, "{0}={1}", "{0}={1}", true);
+			strings[count++] = GetString2Parameters(string2Parameters, "{0}={1}", "{0}={1}", true);
 		}
 		return strings;
 	}
@@ -90,7 +90,7 @@ public class ATOptional<T> where T : new()
 		int count = 0;
 		if(stringParameters.Count > 0)
 		{
-			strings[count++] = GetStringParamters(stringParameters, "\"{0}\":\"{1}\"");
+			strings[count++] = GetStringParameters(stringParameters, "\"{0}\":\"{1}\"");
 		}
 		if(intParameters.Count > 0)
 		{
@@ -98,13 +98,13 @@ public class ATOptional<T> where T : new()
 		}
 		if(string2Parameters.Count > 0)
 		{
-			strings[count++] = GetString2Paramters(string2Parameters, "\"{0}\":{1}", "\"{0}\":\"{1}\"");
+			strings[count++] = GetString2Parameters(string2Parameters, "\"{0}\":{1}", "\"{0}\":\"{1}\"");
 		}
 		
 		return strings;
 	}
 	
-	string GetString2Paramters(Dictionary<string, Dictionary<string,string>> dict, string stringFormat, string childStringFormat, bool isEscapeURL = false)
+	string GetString2Parameters(Dictionary<string, Dictionary<string,string>> dict, string stringFormat, string childStringFormat, bool isEscapeURL = false)
 	{
 		int count = 0;
 		string [] parameters = new string[dict.Count];
@@ -118,7 +118,7 @@ public class ATOptional<T> where T : new()
 			// Each inner map becomes a braced group, e.g. "opt":{"a":"b"} in JSON or opt={a=b} in
 			// the query string, where the whole group, its escaped inner pairs and their & included,
 			// is escaped once more as the value of the outer key.
-			string childParameter = "{" + GetStringParamters(value, childStringFormat, isEscapeURL) + "}";
+			string childParameter = "{" + GetStringParameters(value, childStringFormat, isEscapeURL) + "}";
 			if(isEscapeURL)
 			{
 				key = WWW.EscapeURL(key);
@@ -128,11 +128,11 @@ public class ATOptional<T> where T : new()
 			parameters[count++] = string.Format(stringFormat, key, childParameter);
 		}
 		
-		string seperator = isEscapeURL ? "&" : ",";
-		return string.Join(seperator, parameters);
+		string separator = isEscapeURL ? "&" : ",";
+		return string.Join(separator, parameters);
 	}
 
-	string GetStringParamters(Dictionary<string, string> dict, string stringFormat, bool isEscapeURL = false)
+	string GetStringParameters(Dictionary<string, string> dict, string stringFormat, bool isEscapeURL = false)
 	{
 		int count = 0;
 		string[] parameters = new string[dict.Count];
@@ -158,8 +158,8 @@ public class ATOptional<T> where T : new()
 		
 		// Entries are joined with & for the query string and with , for JSON, and dictionary
 		// enumeration order decides their order.
-		string seperator = isEscapeURL ? "&" : ",";
-		return string.Join(seperator, parameters);
+		string separator = isEscapeURL ? "&" : ",";
+		return string.Join(separator, parameters);
 	}
 	
 	string GetIntParameters(Dictionary<string, int> dict, string stringFormat, bool isEscapeURL = false)
@@ -181,7 +181,7 @@ public class ATOptional<T> where T : new()
 			parameters[count++] = string.Format(stringFormat, key, value);
 		}
 		
-		string seperator = isEscapeURL ? "&" : ",";
-		return string.Join(seperator, parameters);
+		string separator = isEscapeURL ? "&" : ",";
+		return string.Join(separator, parameters);
 	}
 }

@@ -157,7 +157,7 @@ public class ATSampleFlow : MonoBehaviour
         ATSampleFlowHelper.liveTournament = tournament;
     }
 
-    private void ShowLoaderboard(LeaderboardItemWithPrize[] leaderboards)
+    private void ShowLeaderboard(LeaderboardItemWithPrize[] leaderboards)
     {
         if (this == null)
         {
