@@ -30,8 +30,8 @@ public static class ATExtensions
     }
     public static long ToTimestamp(this DateTime dateTime)
     {
-        var localTime = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
-        return (long)(dateTime.ToUniversalTime() - localTime).TotalMilliseconds;
+        var epoch = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
+        return (long)(dateTime.ToUniversalTime() - epoch).TotalMilliseconds;
     }
     public static DateTime FromTimestamp(this DateTime dateTime, long timestamp)
     {
@@ -71,9 +71,9 @@ public static class ATExtensions
     public static int GetAmount(this string text)
     {
         string numString = Regex.Replace(text, "[^0-9]", string.Empty);
-        int num = 0;
-        Int32.TryParse(numString, out num);
-        return num;
+        int amount = 0;
+        Int32.TryParse(numString, out amount);
+        return amount;
     }
     public static T Clone<T>(this T source)
     {

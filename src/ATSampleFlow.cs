@@ -47,13 +47,13 @@ public class ATSampleFlow : MonoBehaviour
 
         if (TournamentManager.UpcomingTournaments.Count <= 0)
         {
-            ATSampleFlowHelper.FindAllUpcomingTournament(tournament =>
+            ATSampleFlowHelper.FindAllUpcomingTournament(tournaments =>
             {
-                if (tournament != null)
+                if (tournaments != null)
                 {
-                    if (tournament.Count > 0)
+                    if (tournaments.Count > 0)
                     {
-                        TournamentManager.UpcomingTournaments = new System.Collections.Generic.List<GetTournamentListResponse_Tournament>(tournament);
+                        TournamentManager.UpcomingTournaments = new System.Collections.Generic.List<GetTournamentListResponse_Tournament>(tournaments);
 
                         ShowAllUpcomingTournament(TournamentManager.UpcomingTournaments);
                     }

@@ -15,7 +15,7 @@ public class Program : MonoBehaviour
     void Start()
     {
         // Replace with your own game key
-        var test = "<Game_Key_Here>";
+        var gameKey = "<Game_Key_Here>";
 
         // Generate a RSA Keypair
         var keyPair = KeyPair.Generate();
@@ -24,7 +24,7 @@ public class Program : MonoBehaviour
 
         // Encrypt your public key with the game key
         var encryptedPayloadRequest = Crypto.Encrypt(
-            test,
+            gameKey,
             keyPair.Public);
 
         Debug.Log("encryptedPayloadRequest: " + encryptedPayloadRequest);
@@ -40,7 +40,7 @@ public class Program : MonoBehaviour
 
         // Create new token using player token
         var encryptedAuthTokenExample = Crypto.Encrypt(
-            test,
+            gameKey,
             playerTokenExample);
 
         Debug.Log("encryptedAuthTokenExample: " + encryptedAuthTokenExample);
