@@ -143,7 +143,7 @@ public class AdminTests : IDisposable
     }
     #endregion
 
-    // Job 1: authenticating, then the prize list loaded, the name shown and the buttons enabled.
+    // Authenticating, then the prize list loaded, the name shown and the buttons enabled.
     [Fact]
     public void StartAuthenticatesLoadsPrizesAndEnablesButtons()
     {
@@ -160,7 +160,7 @@ public class AdminTests : IDisposable
         Assert.Equal("Start " + id, Object.FindObjectOfType<ATPrizeDepot>().GetPrizeDetails(prize).title);
     }
 
-    // Job 2: unregister, new user, rename; an empty name changes nothing.
+    // Unregister, new user, rename; an empty name changes nothing.
     [Fact]
     public void UnregisterNewUserAndRename()
     {
@@ -191,7 +191,7 @@ public class AdminTests : IDisposable
         Assert.Equal("Rex" + id, Credential.PlayerName);
     }
 
-    // Job 3: the add-prize form, then the list again with the new prize, its details cached.
+    // The add-prize form, then the list again with the new prize, its details cached.
     [Fact]
     public void AddPrizeThenPrizeList()
     {
@@ -209,7 +209,7 @@ public class AdminTests : IDisposable
         Assert.Equal("Medal " + id, Object.FindObjectOfType<ATPrizeDepot>().GetPrizeDetails(row.view.prizeIdText.text).title);
     }
 
-    // Job 4: add a tournament (generated bundles, one more bundle with a chosen prize), the live
+    // Add a tournament (generated bundles, one more bundle with a chosen prize), the live
     // and upcoming lists, bundles, details, enter, close (cancel keeps it).
     [Fact]
     public void AddListEnterAndCloseTournaments()
@@ -292,7 +292,7 @@ public class AdminTests : IDisposable
         }
     }
 
-    // Job 5: match list, details, enter, submit, leaderboard, claim an awarded prize.
+    // Match list, details, enter, submit, leaderboard, claim an awarded prize.
     [Fact]
     public void MatchEnterScoreLeaderboardAndClaim()
     {
@@ -345,7 +345,7 @@ public class AdminTests : IDisposable
         Assert.Equal("9", Tournaments().Single().view.scoreText.text);
     }
 
-    // Job 6: auto play (none without a live match of the player's), then populate leaderboards
+    // Auto play (none without a live match of the player's), then populate leaderboards
     // with new users and the admin's credential back.
     [Fact]
     public void AutoPlayAndPopulateLeaderboards()
@@ -376,7 +376,7 @@ public class AdminTests : IDisposable
         Assert.Equal("77", Players().Single(p => p.view.isCurrentPlayerText.text == "true").view.scoreText.text);
     }
 
-    // Job 7: a service error shows its message in InputPopupPanel.
+    // A service error shows its message in InputPopupPanel.
     [Fact]
     public void ServiceErrorShowsItsMessage()
     {

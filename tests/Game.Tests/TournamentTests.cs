@@ -30,7 +30,7 @@ public class TournamentTests
     }
 
     [Fact]
-    public void Job1_SignInRegistersOnceAndAuthenticatesEachRun()
+    public void SignInRegistersOnceAndAuthenticatesEachRun()
     {
         using (var scope = new ServiceScope())
         {
@@ -54,7 +54,7 @@ public class TournamentTests
     }
 
     [Fact]
-    public void Job2_TournamentSceneListsLiveAndUpcomingTournaments()
+    public void TournamentSceneListsLiveAndUpcomingTournaments()
     {
         using (new ServiceScope())
         {
@@ -84,7 +84,7 @@ public class TournamentTests
     }
 
     [Fact]
-    public void Job3_NameIsCheckedSentAndKept()
+    public void NameIsCheckedSentAndKept()
     {
         using (new ServiceScope())
         {
@@ -108,7 +108,7 @@ public class TournamentTests
     }
 
     [Fact]
-    public void Job4_PlayPassesTheVersionGateAndEntersATournamentRound()
+    public void PlayPassesTheVersionGateAndEntersATournamentRound()
     {
         using (var scope = new ServiceScope())
         {
@@ -133,7 +133,7 @@ public class TournamentTests
     }
 
     [Fact]
-    public void Job5_ATournamentRoundSubmitsItsScoreAndTheLeaderboardShowsIt()
+    public void ATournamentRoundSubmitsItsScoreAndTheLeaderboardShowsIt()
     {
         using (new ServiceScope())
         {
@@ -163,7 +163,7 @@ public class TournamentTests
     }
 
     [Fact]
-    public void Job6_APrizeWonInAClosedTournamentIsClaimed()
+    public void APrizeWonInAClosedTournamentIsClaimed()
     {
         using (var scope = new ServiceScope())
         {
@@ -202,7 +202,7 @@ public class TournamentTests
     }
 
     [Fact]
-    public void Job7_TheMainScreenGivesFreeCoinsAndLeadsToTheTournaments()
+    public void TheMainScreenGivesFreeCoinsAndLeadsToTheTournaments()
     {
         using (new ServiceScope())
         {
