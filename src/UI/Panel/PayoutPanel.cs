@@ -161,27 +161,20 @@ namespace UI.Panel
 			this.scoreText.text = this.gameResultData.score.amount.ToString();
 			this.comboText.text = this.gameResultData.maxCombo.ToString();
 			this.coinText.text = this.gameResultData.coin.amount.ToString();
-			bool flag = this.gameResultData.score.amount > Singleton<UserDataManager>.Instance.BestScore;
-			if (flag)
+			if (this.gameResultData.score.amount > Singleton<UserDataManager>.Instance.BestScore)
 			{
 				Singleton<UserDataManager>.Instance.BestScore = this.gameResultData.score.amount;
 			}
 			if (TournamentManager.IsTournamentMode)
 			{
 				this.payoutButtons.WillEnableButtons(false, true);
-				int i = 0;
-				int num = this.tournamentUI.Length;
-				while (i < num)
+				for (int i = 0; i < this.tournamentUI.Length; i++)
 				{
 					this.tournamentUI[i].SetActive(true);
-					i++;
 				}
-				int j = 0;
-				int num2 = this.normalUI.Length;
-				while (j < num2)
+				for (int j = 0; j < this.normalUI.Length; j++)
 				{
 					this.normalUI[j].SetActive(false);
-					j++;
 				}
 				this.progressionBar.transform.parent.gameObject.SetActive(false);
 				this.SubmitScore();
@@ -189,26 +182,19 @@ namespace UI.Panel
 			else
 			{
 				this.payoutButtons.WillEnableButtons(true, false);
-				int k = 0;
-				int num3 = this.normalUI.Length;
-				while (k < num3)
+				for (int k = 0; k < this.normalUI.Length; k++)
 				{
 					this.normalUI[k].SetActive(true);
-					k++;
 				}
-				int l = 0;
-				int num4 = this.tournamentUI.Length;
-				while (l < num4)
+				for (int l = 0; l < this.tournamentUI.Length; l++)
 				{
 					this.tournamentUI[l].SetActive(false);
-					l++;
 				}
 				this.progressionBar.transform.parent.gameObject.SetActive(Singleton<WorldManager>.Instance.CurrentWorldName == "Sky Islands");
-				bool flag2 = this.progressionBar.transform.parent.gameObject.activeInHierarchy;
-				if (flag2)
+				if (this.progressionBar.transform.parent.gameObject.activeInHierarchy)
 				{
-					this.progressionBar.maxValue = (float)Singleton<WorldManager>.Instance.ScoreNeededToGetKey;
-					this.progressionBar.value = (float)(Singleton<UserDataManager>.Instance.overallResult.score - this.gameResultData.score.amount);
+					this.progressionBar.maxValue = Singleton<WorldManager>.Instance.ScoreNeededToGetKey;
+					this.progressionBar.value = Singleton<UserDataManager>.Instance.overallResult.score - this.gameResultData.score.amount;
 					this.progressionText.text = ((this.progressionBar.value >= this.progressionBar.maxValue) ? "KEY OBTAINED" : string.Format("{0} / {1}", this.progressionBar.value, this.progressionBar.maxValue));
 					this.keyImage.sprite = Singleton<WorldManager>.Instance.KeyImage;
 					base.StartCoroutine(this.DelaySpawnOrb(this.scoreText.transform, this.keyImage.transform, this.scoreOrbParticleConfig, default(Vector3)));
@@ -236,8 +222,7 @@ namespace UI.Panel
 				base.StartCoroutine(this.UnlockNewWorldPopup(4f));
 			}
 			this.bestText.text = Singleton<UserDataManager>.Instance.BestScore.ToString();
-			bool flag3 = this.gameResultData.coin.amount <= 0;
-			if (flag3)
+			if (this.gameResultData.coin.amount <= 0)
 			{
 				this.doubleCoinButton.gameObject.SetActive(false);
 			}
@@ -246,8 +231,7 @@ namespace UI.Panel
 
 		private void RandomShopCategoryPopup(int shopSpriteID)
 		{
-			bool flag = GameplayScreen.GamesPlayed > 0 && GameplayScreen.GamesPlayed % 2 == 0;
-			if (flag)
+			if (GameplayScreen.GamesPlayed > 0 && GameplayScreen.GamesPlayed % 2 == 0)
 			{
 				switch (shopSpriteID)
 				{
@@ -288,8 +272,7 @@ namespace UI.Panel
 		private IEnumerator UnlockNewWorldPopup(float delay)
 		{
 			yield return new WaitForSeconds(delay);
-			bool flag = Singleton<WorldManager>.Instance.KeyImage;
-			if (flag)
+			if (Singleton<WorldManager>.Instance.KeyImage)
 			{
 				Singleton<GenericPopupManager>.Instance.Show(new PopupMessage("GOT A KEY!", "You can now unlock a new world! Visit World Selection in main menu.", "OK", Singleton<WorldManager>.Instance.KeyImage, false, "No"), delegate
 				{
@@ -307,8 +290,7 @@ namespace UI.Panel
 		private IEnumerator DoubleCoinPopupDelay(float delay)
 		{
 			yield return new WaitForSeconds(delay);
-			bool flag = this.gameResultData.coin.amount <= 0;
-			if (flag)
+			if (this.gameResultData.coin.amount <= 0)
 			{
 				this.RandomShopCategoryPopup(UnityEngine.Random.Range(0, this.storeCategorySprites.Length));
 				yield return null;
@@ -317,8 +299,7 @@ namespace UI.Panel
 			{
 				Singleton<GenericPopupManager>.Instance.Show(new PopupMessage("DOUBLE YOUR COINS!", "Watch a video to double your earned coins!", "Watch Video", null, false, "No"), delegate
 				{
-					bool flag2 = Singleton<NSDK>.Instance.isVideoAvailable();
-					if (flag2)
+					if (Singleton<NSDK>.Instance.isVideoAvailable())
 					{
 						Singleton<NSDK>.Instance.ShowVideo(delegate
 						{
@@ -331,8 +312,7 @@ namespace UI.Panel
 					}
 					else
 					{
-						bool flag3 = NSDK.instance.IsReady();
-						if (flag3)
+						if (NSDK.instance.IsReady())
 						{
 							NSDK.instance.ShowInterstitial(delegate
 							{
@@ -379,11 +359,10 @@ namespace UI.Panel
 			Vector3 toScreenSpace = this.uiCamera.WorldToScreenPoint(toTransform.position);
 			GameObject go = Manager<PoolManager>.Instance.ReuseObject(orbParticleConfig.endPrefab, default(Vector3), default(Quaternion));
 			Singleton<ScreenSpaceManager>.Instance.MoveTo(go.transform, toScreenSpace);
-			bool flag = this.progressionBar.transform.parent.gameObject.activeInHierarchy;
-			if (flag)
+			if (this.progressionBar.transform.parent.gameObject.activeInHierarchy)
 			{
-				this.progressionBar.maxValue = (float)Singleton<WorldManager>.Instance.ScoreNeededToGetKey;
-				this.progressionBar.value = (float)Singleton<UserDataManager>.Instance.overallResult.score;
+				this.progressionBar.maxValue = Singleton<WorldManager>.Instance.ScoreNeededToGetKey;
+				this.progressionBar.value = Singleton<UserDataManager>.Instance.overallResult.score;
 				this.progressionText.text = ((this.progressionBar.value >= this.progressionBar.maxValue) ? "KEY OBTAINED" : string.Format("{0} / {1}", this.progressionBar.value, this.progressionBar.maxValue));
 				this.progressionCompleteParticle.SetActive(this.progressionBar.value >= this.progressionBar.maxValue);
 			}
@@ -424,11 +403,9 @@ namespace UI.Panel
 		{
 			for (int i = 0; i < leaderboardItemWithPrizes.Length; i++)
 			{
-				bool isCurrentPlayer = leaderboardItemWithPrizes[i].isCurrentPlayer;
-				if (isCurrentPlayer)
+				if (leaderboardItemWithPrizes[i].isCurrentPlayer)
 				{
-					bool flag = leaderboardItemWithPrizes[i].rank > 0;
-					if (flag)
+					if (leaderboardItemWithPrizes[i].rank > 0)
 					{
 						AnalyticsData.SendLeaderboardAnalytics(ATSampleFlowHelper.currentMatch.tournamentDetails.title, this.gameResultData.score.amount, leaderboardItemWithPrizes[i].rank.ToString());
 					}
@@ -442,8 +419,7 @@ namespace UI.Panel
 
 		private void TournamentFirstTime()
 		{
-			bool flag = TournamentManager.IsTournamentFirstTime == 0;
-			if (flag)
+			if (TournamentManager.IsTournamentFirstTime == 0)
 			{
 				for (int i = 0; i < this.tournamentButtonsToDisable.Length; i++)
 				{
@@ -464,27 +440,22 @@ namespace UI.Panel
 		private void Start()
 		{
 			base.GetComponent<Animator>().SetTrigger("TransitionIn");
-			bool flag = TournamentManager.IsTournamentMode && TournamentManager.WillTournamentEndRecordData == 0;
-			if (flag)
+			if (TournamentManager.IsTournamentMode && TournamentManager.WillTournamentEndRecordData == 0)
 			{
 				string value = DateTime.Now.ToString("dd/MM/yyyy");
-				bool flag2 = !TournamentManager.tournamentGameEndDatas.ContainsKey("Date");
-				if (flag2)
+				if (!TournamentManager.tournamentGameEndDatas.ContainsKey("Date"))
 				{
 					TournamentManager.tournamentGameEndDatas.Add("Date", value);
 				}
-				bool flag3 = !TournamentManager.tournamentGameEndDatas.ContainsKey("AppVersion");
-				if (flag3)
+				if (!TournamentManager.tournamentGameEndDatas.ContainsKey("AppVersion"))
 				{
 					TournamentManager.tournamentGameEndDatas.Add("AppVersion", Singleton<VersionChecker>.Instance.CurrentVersionName);
 				}
-				bool flag4 = !TournamentManager.tournamentGameEndDatas.ContainsKey("UserID");
-				if (flag4)
+				if (!TournamentManager.tournamentGameEndDatas.ContainsKey("UserID"))
 				{
 					TournamentManager.tournamentGameEndDatas.Add("UserID", SystemInfo.deviceUniqueIdentifier);
 				}
-				bool flag5 = !TournamentManager.tournamentGameEndDatas.ContainsKey("SessionID");
-				if (flag5)
+				if (!TournamentManager.tournamentGameEndDatas.ContainsKey("SessionID"))
 				{
 					TournamentManager.tournamentGameEndDatas.Add("SessionID", "YOUR_SESSION_ID");
 				}
@@ -493,8 +464,7 @@ namespace UI.Panel
 			base.StartCoroutine(this.SpawningScoreButtonHitParticle());
 			Singleton<GooglePlayServicesManager>.Instance.SubmitLeaderboardScore(this.gameResultData.score.amount);
 			Singleton<AchievementManager>.Instance.EvaluateEndGame();
-			bool flag6 = Singleton<NSDK>.Instance.IsReady();
-			if (flag6)
+			if (Singleton<NSDK>.Instance.IsReady())
 			{
 				Singleton<NSDK>.Instance.ShowInterstitial(null, null);
 			}
@@ -502,19 +472,15 @@ namespace UI.Panel
 
 		private void RandomizeTextNumbers(Text[] texts)
 		{
-			int i = 0;
-			int num = texts.Length;
-			while (i < num)
+			for (int i = 0; i < texts.Length; i++)
 			{
-				bool flag = i >= num - 1;
-				if (flag)
+				if (i >= texts.Length - 1)
 				{
 					texts[i].text = texts[1].text;
 				}
 				else
 				{
-					bool flag2 = i >= num - 2;
-					if (flag2)
+					if (i >= texts.Length - 2)
 					{
 						texts[i].text = texts[0].text;
 					}
@@ -523,7 +489,6 @@ namespace UI.Panel
 						texts[i].text = UnityEngine.Random.Range(0, 10).ToString();
 					}
 				}
-				i++;
 			}
 		}
 
@@ -533,20 +498,17 @@ namespace UI.Panel
 			this.scoreCounter.GetComponent<Animator>().SetFloat("speedMultiplier", 1.5f);
 			this.RandomizeTextNumbers(this.scoreCounter.GetComponentsInChildren<Text>());
 			int score = this.gameResultData.score.amount;
-			bool isHaveScore = score > 0;
-			if (isHaveScore)
+			if (score > 0)
 			{
-				int digits = (int)Mathf.Log10((float)score);
+				int digits = (int)Mathf.Log10(score);
 				float waitTime = 2f;
-				int num;
-				for (int i = 0; i < digits; i = num + 1)
+				for (int i = 0; i < digits; i++)
 				{
-					yield return new WaitForSeconds(waitTime / (float)digits);
+					yield return new WaitForSeconds(waitTime / digits);
 					GameObject go = UnityEngine.Object.Instantiate<GameObject>(this.scoreCounter, this.scoreCounter.transform.parent);
-					float speedMultiplier = 1.5f + 0.25f * (float)(i + 1);
+					float speedMultiplier = 1.5f + 0.25f * (i + 1);
 					go.GetComponent<Animator>().SetFloat("speedMultiplier", speedMultiplier);
 					this.RandomizeTextNumbers(go.GetComponentsInChildren<Text>());
-					num = i;
 				}
 			}
 			yield break;
@@ -558,15 +520,13 @@ namespace UI.Panel
 			MasterAudio.StopAllOfSound("highscore_count");
 			MasterAudio.PlaySoundAndForget("highscore", 1f, null, 0f, null);
 			GameObject prefab = this.scoreButtonHitParticleConfig.prefab;
-			bool flag = prefab != null;
-			if (flag)
+			if (prefab != null)
 			{
 				Vector3 pos = RectTransformUtility.WorldToScreenPoint(Camera.main, this.scoreText.rectTransform.position);
 				GameObject go = UnityEngine.Object.Instantiate<GameObject>(prefab);
 				Singleton<ScreenSpaceManager>.Instance.MoveTo(go.transform, pos);
 				ParticleSystem componentInChildren = go.GetComponentInChildren<ParticleSystem>();
-				bool flag2 = componentInChildren != null;
-				if (flag2)
+				if (componentInChildren != null)
 				{
 					UnityEngine.Object.Destroy(go, componentInChildren.main.duration);
 				}
@@ -578,26 +538,23 @@ namespace UI.Panel
 
 		private IEnumerator SpawningCoinOrbs(int amount, float delay = 5f)
 		{
-			bool flag = amount <= 0;
-			if (!flag)
+			if (amount > 0)
 			{
 				yield return new WaitForSeconds(delay);
 				Vector3 fromScreenSpace = RectTransformUtility.WorldToScreenPoint(Camera.main, this.earnedCoinIcon.rectTransform.position);
 				Vector3 toScreenSpace = RectTransformUtility.WorldToScreenPoint(Camera.main, this.totalCoinIcon.rectTransform.position);
 				int startTotal = Singleton<UserDataManager>.Instance.Coin - amount;
 				int endTotal = Singleton<UserDataManager>.Instance.Coin;
-				int spawnCount = (amount > 10) ? ((int)Mathf.Log10((float)amount) * 10) : amount;
-				int num;
-				for (int i = 0; i < spawnCount; i = num + 1)
+				int spawnCount = (amount > 10) ? ((int)Mathf.Log10(amount) * 10) : amount;
+				for (int i = 0; i < spawnCount; i++)
 				{
 					yield return new WaitForSeconds(0.1f);
 					GameObject go = UnityEngine.Object.Instantiate<GameObject>(this.coinOrbParticleConfig.prefab);
 					float duration = 1f;
 					Singleton<ScreenSpaceManager>.Instance.MoveTowards(go.transform, fromScreenSpace, toScreenSpace, 15f, duration);
 					UnityEngine.Object.Destroy(go, duration);
-					int earned = (int)Mathf.Lerp((float)startTotal, (float)endTotal, (float)i / (float)spawnCount);
+					int earned = (int)Mathf.Lerp(startTotal, endTotal, (float)i / spawnCount);
 					base.StartCoroutine(this.SpawningEndOrb(duration, toScreenSpace, earned));
-					num = i;
 				}
 				yield return new WaitForSeconds(1f);
 				this.totalCoinText.text = Singleton<UserDataManager>.Instance.Coin.ToString();
@@ -612,8 +569,7 @@ namespace UI.Panel
 			GameObject go = UnityEngine.Object.Instantiate<GameObject>(this.coinOrbParticleConfig.endPrefab);
 			Singleton<ScreenSpaceManager>.Instance.MoveTo(go.transform, toScreenSpace);
 			ParticleSystem ps = go.GetComponentInChildren<ParticleSystem>();
-			bool flag = ps != null;
-			if (flag)
+			if (ps != null)
 			{
 				UnityEngine.Object.Destroy(go, ps.duration);
 			}
@@ -632,19 +588,16 @@ namespace UI.Panel
 		{
 			AnalyticsData.SendPlayEnd("select_play_again", TournamentManager.IsTournamentMode);
 			MasterAudio.PlaySoundAndForget("ui_buttonclick", 1f, null, 0f, null);
-			bool flag = TournamentManager.IsTournamentMode && TournamentManager.WillTournamentEndRecordData == 0;
-			if (flag)
+			if (TournamentManager.IsTournamentMode && TournamentManager.WillTournamentEndRecordData == 0)
 			{
-				bool flag2 = !TournamentManager.tournamentGameEndDatas.ContainsKey("Game_Result_Screen");
-				if (flag2)
+				if (!TournamentManager.tournamentGameEndDatas.ContainsKey("Game_Result_Screen"))
 				{
 					TournamentManager.tournamentGameEndDatas.Add("Game_Result_Screen", PayoutScreenActions.Play_Again.ToString());
 				}
 			}
 			else
 			{
-				bool isTutorialDone = TutorialManager.IsTutorialDone;
-				if (isTutorialDone)
+				if (TutorialManager.IsTutorialDone)
 				{
 					AnalyticsData.SendFirstPlayEndDataAnalytics("Select_Play_Again");
 				}
@@ -657,19 +610,16 @@ namespace UI.Panel
 		{
 			AnalyticsData.SendPlayEnd("select_shop", TournamentManager.IsTournamentMode);
 			MasterAudio.PlaySoundAndForget("ui_buttonclick", 1f, null, 0f, null);
-			bool flag = TournamentManager.IsTournamentMode && TournamentManager.WillTournamentEndRecordData == 0;
-			if (flag)
+			if (TournamentManager.IsTournamentMode && TournamentManager.WillTournamentEndRecordData == 0)
 			{
-				bool flag2 = !TournamentManager.tournamentGameEndDatas.ContainsKey("Game_Result_Screen");
-				if (flag2)
+				if (!TournamentManager.tournamentGameEndDatas.ContainsKey("Game_Result_Screen"))
 				{
 					TournamentManager.tournamentGameEndDatas.Add("Game_Result_Screen", PayoutScreenActions.Shop.ToString());
 				}
 			}
 			else
 			{
-				bool isTutorialDone = TutorialManager.IsTutorialDone;
-				if (isTutorialDone)
+				if (TutorialManager.IsTutorialDone)
 				{
 					AnalyticsData.SendFirstPlayEndDataAnalytics("Select_Shop");
 				}
@@ -680,11 +630,9 @@ namespace UI.Panel
 
 		public void OnMainMenuClick()
 		{
-			bool flag = !Singleton<UserDataManager>.Instance.unlockedItems.IsUnlocked("removeads");
-			if (flag)
+			if (!Singleton<UserDataManager>.Instance.unlockedItems.IsUnlocked("removeads"))
 			{
-				bool flag2 = Singleton<NSDK>.Instance.isVideoAvailable();
-				if (flag2)
+				if (Singleton<NSDK>.Instance.isVideoAvailable())
 				{
 					Singleton<NSDK>.Instance.ShowVideo(delegate
 					{
@@ -692,8 +640,7 @@ namespace UI.Panel
 				}
 				else
 				{
-					bool flag3 = NSDK.instance.IsReady();
-					if (flag3)
+					if (NSDK.instance.IsReady())
 					{
 						NSDK.instance.ShowInterstitial(null, null);
 					}
@@ -701,19 +648,16 @@ namespace UI.Panel
 			}
 			AnalyticsData.SendPlayEnd("select_home", TournamentManager.IsTournamentMode);
 			MasterAudio.PlaySoundAndForget("ui_buttonclick", 1f, null, 0f, null);
-			bool flag4 = TournamentManager.IsTournamentMode && TournamentManager.WillTournamentEndRecordData == 0;
-			if (flag4)
+			if (TournamentManager.IsTournamentMode && TournamentManager.WillTournamentEndRecordData == 0)
 			{
-				bool flag5 = !TournamentManager.tournamentGameEndDatas.ContainsKey("Game_Result_Screen");
-				if (flag5)
+				if (!TournamentManager.tournamentGameEndDatas.ContainsKey("Game_Result_Screen"))
 				{
 					TournamentManager.tournamentGameEndDatas.Add("Game_Result_Screen", PayoutScreenActions.Home.ToString());
 				}
 			}
 			else
 			{
-				bool isTutorialDone = TutorialManager.IsTutorialDone;
-				if (isTutorialDone)
+				if (TutorialManager.IsTutorialDone)
 				{
 					AnalyticsData.SendFirstPlayEndDataAnalytics("Select_MainMenu");
 				}
@@ -725,8 +669,7 @@ namespace UI.Panel
 		private void Exit()
 		{
 			this.bheemAnimator.SetTrigger("Jump");
-			bool flag = TournamentManager.IsTournamentFirstTime == 1 && TournamentManager.WillTournamentEndRecordData == 0;
-			if (flag)
+			if (TournamentManager.IsTournamentFirstTime == 1 && TournamentManager.WillTournamentEndRecordData == 0)
 			{
 				BeltarixUnityWrapper.NAZARASDK.Analytics.TDLogEvent(ParameterName.First_Play_Tournament_End.ToString(), TournamentManager.tournamentGameEndDatas);
 				TournamentManager.WillTournamentEndRecordData = 1;
@@ -738,12 +681,10 @@ namespace UI.Panel
 
 		public void OnDoubleCoinClick()
 		{
-			bool flag = !TutorialManager.IsTutorialPayoutDone;
-			if (!flag)
+			if (TutorialManager.IsTutorialPayoutDone)
 			{
 				MasterAudio.PlaySoundAndForget("ui_buttonclick", 1f, null, 0f, null);
-				bool flag2 = Singleton<NSDK>.Instance.isVideoAvailable();
-				if (flag2)
+				if (Singleton<NSDK>.Instance.isVideoAvailable())
 				{
 					Singleton<NSDK>.Instance.ShowVideo(delegate
 					{
@@ -752,8 +693,7 @@ namespace UI.Panel
 				}
 				else
 				{
-					bool flag3 = NSDK.instance.IsReady();
-					if (flag3)
+					if (NSDK.instance.IsReady())
 					{
 						NSDK.instance.ShowInterstitial(delegate
 						{
@@ -788,8 +728,7 @@ namespace UI.Panel
 		public void GoToTournamentScene()
 		{
 			this.Exit();
-			bool flag = TournamentManager.IsTournamentFirstTime == 0;
-			if (flag)
+			if (TournamentManager.IsTournamentFirstTime == 0)
 			{
 				TournamentScreen.Load();
 				TournamentManager.IsTournamentFirstTime = 1;
