@@ -123,10 +123,10 @@ namespace UI.Panel
 		private void Awake()
 		{
 			this.totalCoinText.text = Singleton<UserDataManager>.Instance.Coin.ToString();
-			Button component = this.coinText.transform.parent.GetComponent<Button>();
-			if (component != null)
+			Button coinButton = this.coinText.transform.parent.GetComponent<Button>();
+			if (coinButton != null)
 			{
-				component.onClick.AddListener(delegate
+				coinButton.onClick.AddListener(delegate
 				{
 					this.Exit();
 					ShopScreen.Load("coinBundles");
@@ -147,10 +147,10 @@ namespace UI.Panel
 		public void Load(GameResultData data)
 		{
 			string eventName = "PayoutResult";
-			Dictionary<string, string> dictionary = new Dictionary<string, string>();
-			dictionary.Add("score", data.score.amount.ToString());
-			dictionary.Add("coins", data.coin.amount.ToString());
-			BeltarixUnityWrapper.NAZARASDK.Analytics.TDLogEvent(eventName, dictionary);
+			Dictionary<string, string> eventData = new Dictionary<string, string>();
+			eventData.Add("score", data.score.amount.ToString());
+			eventData.Add("coins", data.coin.amount.ToString());
+			BeltarixUnityWrapper.NAZARASDK.Analytics.TDLogEvent(eventName, eventData);
 			if (TournamentManager.IsTournamentMode && TournamentManager.WillTournamentEndRecordData == 0 && !TournamentManager.tournamentGameEndDatas.ContainsKey("Currency"))
 			{
 				TournamentManager.tournamentGameEndDatas.Add("Currency", data.coin.amount.ToString());
@@ -442,10 +442,10 @@ namespace UI.Panel
 			base.GetComponent<Animator>().SetTrigger("TransitionIn");
 			if (TournamentManager.IsTournamentMode && TournamentManager.WillTournamentEndRecordData == 0)
 			{
-				string value = DateTime.Now.ToString("dd/MM/yyyy");
+				string date = DateTime.Now.ToString("dd/MM/yyyy");
 				if (!TournamentManager.tournamentGameEndDatas.ContainsKey("Date"))
 				{
-					TournamentManager.tournamentGameEndDatas.Add("Date", value);
+					TournamentManager.tournamentGameEndDatas.Add("Date", date);
 				}
 				if (!TournamentManager.tournamentGameEndDatas.ContainsKey("AppVersion"))
 				{
@@ -525,10 +525,10 @@ namespace UI.Panel
 				Vector3 pos = RectTransformUtility.WorldToScreenPoint(Camera.main, this.scoreText.rectTransform.position);
 				GameObject go = UnityEngine.Object.Instantiate<GameObject>(prefab);
 				Singleton<ScreenSpaceManager>.Instance.MoveTo(go.transform, pos);
-				ParticleSystem componentInChildren = go.GetComponentInChildren<ParticleSystem>();
-				if (componentInChildren != null)
+				ParticleSystem ps = go.GetComponentInChildren<ParticleSystem>();
+				if (ps != null)
 				{
-					UnityEngine.Object.Destroy(go, componentInChildren.main.duration);
+					UnityEngine.Object.Destroy(go, ps.main.duration);
 				}
 			}
 			yield return new WaitForSeconds(3f);
