@@ -124,13 +124,8 @@ public class PlayerBehaviour : Singleton<PlayerBehaviour>
 
         Manager<CameraShakeManager>.Instance.StartShake (enemyHitShakeProperties);
 
-        PlayerController.PlayerRangeProperties leftRange = PlayerControl.LeftRangeProperties;
-        PlayerController.PlayerRangeProperties rightRange = PlayerControl.RightRangeProperties;
-
-        float PlayerRange = PlayerControl.PlayerRange;
-
-        rightRange.Range = PlayerRange;
-        leftRange.Range = PlayerRange;
+        PlayerControl.RightRangeProperties.Range = PlayerControl.PlayerRange;
+        PlayerControl.LeftRangeProperties.Range = PlayerControl.PlayerRange;
 
         Manager<CameraController>.Instance.EnableWorldUICamera (false);
     }

@@ -73,13 +73,8 @@ public class PlayerController : MonoBehaviour
         playerBehaviour.Initialize();
         this.PlayerRange = Manager<GameManager>.Instance.PlayerRange <= 0 ? 3.5f : Manager<GameManager>.Instance.PlayerRange;
 
-        PlayerRangeProperties leftRange = LeftRangeProperties;
-        PlayerRangeProperties rightRange = RightRangeProperties;
-
-        float PlayerRange = this.PlayerRange;
-
-        rightRange.Range = PlayerRange;
-        leftRange.Range = PlayerRange;
+        RightRangeProperties.Range = PlayerRange;
+        LeftRangeProperties.Range = PlayerRange;
 
         playerBehaviour.CharacterBehaviour.OnAttackCompletedEvent += OnAttackCompleted;
         playerBehaviour.CharacterBehaviour.OnLandCompletedEvent += OnLandCompleted;
@@ -247,13 +242,8 @@ public class PlayerController : MonoBehaviour
             playerBehaviour.IsAttackMissed = true;
             // Reset ranges.
             {
-                PlayerRangeProperties leftRange = LeftRangeProperties;
-                PlayerRangeProperties rightRange = RightRangeProperties;
-
-                float PlayerRange = this.PlayerRange;
-
-                rightRange.Range = PlayerRange;
-                leftRange.Range = PlayerRange;
+                RightRangeProperties.Range = PlayerRange;
+                LeftRangeProperties.Range = PlayerRange;
                 
                 LeftRangeProperties.EnemyTargetTransform = RightRangeProperties.EnemyTargetTransform = null;
 
