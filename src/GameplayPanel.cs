@@ -298,10 +298,9 @@ public class GameplayPanel : MonoBehaviour
                     GameNotif.Instance.ShowGameNotifPanel("YOU GOT THE KEY FOR SKY KINGDOM WORLD");
                     UserDataManager.Instance.Unlock("skykingdomkey");
                     Singleton<AchievementManager>.Instance.UnlockAchievement("YOUR_ACHIEVEMENT_ID");
-                    bool unlockSkyKingdom = true;
-                    EventsManager.UnlockedWorldNoticeMainScreen = unlockSkyKingdom;
-                    EventsManager.UnlockedWorldNotice = unlockSkyKingdom;
-                    EventsManager.UnlockedWorldNoticePayout = unlockSkyKingdom;
+                    EventsManager.UnlockedWorldNoticeMainScreen = true;
+                    EventsManager.UnlockedWorldNotice = true;
+                    EventsManager.UnlockedWorldNoticePayout = true;
                 }
             }
         }
