@@ -175,10 +175,10 @@ public class EnemySpawnManager : Manager<EnemySpawnManager>
 
         if (spawnedEnemyType)
         {
-            GameObject enemyType = spawnedEnemyType.enemyPrefab;
+            GameObject enemyPrefab = spawnedEnemyType.enemyPrefab;
             // Adding the prefab's own position to the spawn point keeps the prefab's authored
             // offset, such as its height.
-            GameObject enemyObject = Manager<PoolManager>.Instance.ReuseEnemyObject(enemyType, spawnPosition + enemyType.transform.position, Quaternion.identity);
+            GameObject enemyObject = Manager<PoolManager>.Instance.ReuseEnemyObject(enemyPrefab, spawnPosition + enemyPrefab.transform.position, Quaternion.identity);
             EnemyBehaviour enemyBehaviour = enemyObject.GetComponent<EnemyBehaviour>();
 
             enemyBehaviour.Initialize(spawnedEnemyType.enemyName, spawnedEnemyType.enemyType, spawnedEnemyType.enemyScoreToGive, spawnedEnemyType.enemyAttackCooldown);

@@ -73,16 +73,16 @@ public class GameplayPanel : MonoBehaviour
 
     void MouseInput(BaseEventData data)
     {
-        PointerEventData d = data as PointerEventData;
-        if (d.button == PointerEventData.InputButton.Left)
+        PointerEventData pointerData = data as PointerEventData;
+        if (pointerData.button == PointerEventData.InputButton.Left)
         {
             LeftPunch();
         }
-        else if (d.button == PointerEventData.InputButton.Right)
+        else if (pointerData.button == PointerEventData.InputButton.Right)
         {
             RightPunch();
         }
-        else if (d.button == PointerEventData.InputButton.Middle)
+        else if (pointerData.button == PointerEventData.InputButton.Middle)
         {
             skyDragonPanel.ActivateSkyDragonPower();
         }
@@ -233,9 +233,9 @@ public class GameplayPanel : MonoBehaviour
         hearts.Clear();
         for (int i = 0; i < value; i++)
         {
-            GameObject h = Instantiate(heart, heartHolder.transform);
-            hearts.Add(h.transform.GetChild(0).GetComponent<Heart>());
-            h.SetActive(true);
+            GameObject heartObject = Instantiate(heart, heartHolder.transform);
+            hearts.Add(heartObject.transform.GetChild(0).GetComponent<Heart>());
+            heartObject.SetActive(true);
             hearts[i].animator.SetTrigger("TransitionIn");
         }
     }
