@@ -22,7 +22,7 @@ public class PayoutTests
 
     static PayoutPanel.PayoutPanelButtons Buttons(PayoutPanel panel) => Round.Field<PayoutPanel.PayoutPanelButtons>(panel, "payoutButtons");
 
-    // Job 7: a round that scored ends on the payout: score, best (saved), combo, coins, the
+    // A round that scored ends on the payout: score, best (saved), combo, coins, the
     // progress to the Sky Kingdom key; then its play button starts a new round.
     [Fact]
     public void RoundWithScoreEndsOnThePayout()

@@ -95,7 +95,7 @@ sealed class Logs : IDisposable
 
 public class RoundTests
 {
-    // Job 1: the main screen's play starts GameScene with its managers, set up from the game
+    // The main screen's play starts GameScene with its managers, set up from the game
     // config, the equipped costume and the highest unlocked health-recovery tier.
     [Fact]
     public void PlayFromTheMainScreenSetsUpTheRound()
@@ -137,7 +137,7 @@ public class RoundTests
         Assert.Equal(interval, Round.Game.DefaultScoreNeedToRecoverHealth);
     }
 
-    // Job 2: score, combo and coins on the HUD; a heal each time the score reaches the next
+    // Score, combo and coins on the HUD; a heal each time the score reaches the next
     // threshold, only once for a jump across two.
     [Fact]
     public void ScoreComboCoinsAndHealthRecovery()
@@ -193,7 +193,7 @@ public class RoundTests
         }
     }
 
-    // Job 3: a punch kills an enemy in reach (score, combo, kill, power); it falls back to its pool,
+    // A punch kills an enemy in reach (score, combo, kill, power); it falls back to its pool,
     // whose copies the level's spawns reuse.
     [Fact]
     public void EnemiesSpawnAreKilledAndReturnToTheirPool()
@@ -269,7 +269,7 @@ public class RoundTests
         Assert.Equal(Singleton<WorldManager>.Instance.CurrentWorld.levels[level - 1].enemySpeed, Manager<EnemyManager>.Instance.Speed);
     }
 
-    // Job 4: kills fill the sky dragon power; the full power casts the equipped dragon, the player
+    // Kills fill the sky dragon power; the full power casts the equipped dragon, the player
     // jumps out, and on landing every enemy near him dies.
     [Fact]
     public void SkyDragonPowerFillsAndCasts()
@@ -348,7 +348,7 @@ public class RoundTests
         Assert.Equal(type == FriendBoosterType.MoreCoins && bought ? 0 : left, Round.Data.Coin); // the others have nothing more to give
     }
 
-    // Job 5: Escape pauses the round; Escape again counts 3 seconds down and goes on; the pause
+    // Escape pauses the round; Escape again counts 3 seconds down and goes on; the pause
     // panel's exit leaves for the main screen when the score is zero.
     [Fact]
     public void PauseContinueAndExit()

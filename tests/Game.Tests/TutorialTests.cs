@@ -7,7 +7,7 @@ using Xunit;
 
 public class TutorialTests
 {
-    // Job 6: the first round plays the tutorial after the intro, step by step (the next button,
+    // The first round plays the tutorial after the intro, step by step (the next button,
     // punches, the enemy's hit, Full Power, the sky dragon, the pause), then keeps it done: the
     // next round has no tutorial and its level spawns enemies.
     [Fact]
