@@ -137,7 +137,7 @@ public class HomePanel : MonoBehaviour
 
             var spawnCount = amount > 10 ? ((int) Mathf.Log10(amount)) * 10 : amount;
 
-            for (int i = 0, c = spawnCount; i < c; i++)
+            for (int i = 0; i < spawnCount; i++)
             {
                 yield return new WaitForSeconds(0.1f);
 
@@ -149,7 +149,7 @@ public class HomePanel : MonoBehaviour
 
                 Destroy(go, duration);
 
-                var earned = (int) Mathf.Lerp(startTotal, endTotal, (i / (float) c));
+                var earned = (int) Mathf.Lerp(startTotal, endTotal, (i / (float) spawnCount));
 
                 StartCoroutine(SpawningEndOrb(duration, toScreenSpace, earned));
             }

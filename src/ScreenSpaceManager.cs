@@ -58,7 +58,7 @@ public class ScreenSpaceManager : Singleton<ScreenSpaceManager>
     private Vector3 ScreenSpaceToOrtho(Vector3 screenSpace)
     {
         Vector2 relativeScreenSpace = new Vector2(CenteredValue(screenSpace.x / Screen.width), CenteredValue(screenSpace.y / Screen.height));
-        float aspect = (float)Screen.width / (float)Screen.height;
+        float aspect = (float)Screen.width / Screen.height;
         float verticalSize = Cam.orthographicSize;
         return new Vector3(relativeScreenSpace.x * verticalSize * aspect, relativeScreenSpace.y * verticalSize, 0);
     }

@@ -90,7 +90,7 @@ public class VersionChecker: Singleton<VersionChecker>
 		bool isLatestLonger = latestVersion.Length > currentVersion.Length;
 
 		int length = isLatestLonger ? currentVersion.Length : latestVersion.Length;
-		for (int i = 0, cnt = length; i < cnt; i ++) {
+		for (int i = 0; i < length; i ++) {
 			int diff = Convert.ToInt32(currentVersion [i]) - Convert.ToInt32(latestVersion [i]);
 			if (diff < 0)
 				return false;
