@@ -172,9 +172,7 @@ internal static class SaveCore
 		// to LoadStringData.
 		UnlockableItem unlockables = new UnlockableItem();
 
-		string costumesString = PlayerPrefs.GetString("Unlockables", string.Empty);
-		
-		unlockables.LoadStringData(costumesString);
+		unlockables.LoadStringData(PlayerPrefs.GetString("Unlockables", string.Empty));
 
 		return unlockables;
     }
@@ -194,8 +192,7 @@ internal static class SaveCore
     internal static EquippableItem GetDragonEquip() {
 		EquippableItem equip = new EquippableItem();
 		equip.equippedItemCode = PlayerPrefs.GetString("dragonEquip", string.Empty);
-		string unlockedItemsCode = PlayerPrefs.GetString("dragonUnlocked", string.Empty);
-		equip.LoadStringData(unlockedItemsCode);
+		equip.LoadStringData(PlayerPrefs.GetString("dragonUnlocked", string.Empty));
 		return equip;
 	}
 	#endregion
@@ -209,8 +206,7 @@ internal static class SaveCore
     internal static EquippableItem GetCostumeEquip() {
 		EquippableItem equip = new EquippableItem();
 		equip.equippedItemCode = PlayerPrefs.GetString("costumeEquip", string.Empty);
-		string unlockedItemsCode = PlayerPrefs.GetString("costumeUnlocked", string.Empty);
-		equip.LoadStringData(unlockedItemsCode);
+		equip.LoadStringData(PlayerPrefs.GetString("costumeUnlocked", string.Empty));
 		return equip;
 	}
 	#endregion
@@ -224,8 +220,7 @@ internal static class SaveCore
     internal static EquippableItem GetWorldEquip() {
 		EquippableItem equip = new EquippableItem();
 		equip.equippedItemCode = PlayerPrefs.GetString("worldequipped", string.Empty);
-		string unlockedItemsCode = PlayerPrefs.GetString("worldunlocked", string.Empty);
-		equip.LoadStringData(unlockedItemsCode);
+		equip.LoadStringData(PlayerPrefs.GetString("worldunlocked", string.Empty));
 		return equip;
 	}
 	#endregion

@@ -270,8 +270,7 @@ public struct MaskInt
 	int data;
 	public int amount {
 		get {
-			int e = data ^ mask;
-			return e;
+			return data ^ mask;
 		}
 		set {
 			mask = UnityEngine.Random.Range (1, 9999);
