@@ -84,15 +84,13 @@ public class AchievementManager : Singleton<AchievementManager>
         }
         //persistent
         SessionResultData sessionResultData = UserDataManager.Instance.sessionResult;
-        int retrycount = sessionResultData.retryCount;
-        if (retrycount >= 10)
+        if (sessionResultData.retryCount >= 10)
         {
             PlayGamesPlatform.Instance.UnlockAchievement("<ACHIEVEMENT_ID_PERSISTENT>", UnlockedAnAchievement);
         }
         //sixsigma
         GameResultData gameResultData = UserDataManager.Instance.gameResult;
-        int levelkills = gameResultData.flawlessKills;
-        if (levelkills >= 100)
+        if (gameResultData.flawlessKills >= 100)
         {
             PlayGamesPlatform.Instance.UnlockAchievement("<ACHIEVEMENT_ID_SIXSIGMA>", UnlockedAnAchievement);
         }

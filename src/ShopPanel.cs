@@ -66,9 +66,9 @@ public class ShopPanel : TALDEVIO.QGMonobehaviour
 
     public void OnBack()
     {
-        bool isBackButtonPressed = currentShopEntryGroup == shopConfig.homeEntry;
+        bool isAtHomeEntry = currentShopEntryGroup == shopConfig.homeEntry;
         MasterAudio.PlaySoundAndForget("ui_buttonclick");
-        if (isBackButtonPressed)
+        if (isAtHomeEntry)
         {
             UI.ShopScreen.Instance.OnBackClick();
             GetComponent<Animator>().SetTrigger("TransitionOut");
@@ -177,9 +177,7 @@ public class ShopPanel : TALDEVIO.QGMonobehaviour
 
     void IdentifyState(ShopEntryButton entryButton)
     {
-        bool isItemGroup = entryButton.config.entryType == TALDEVIO.ShopEntryType.Item;
-
-        if (isItemGroup)
+        if (entryButton.config.entryType == TALDEVIO.ShopEntryType.Item)
         {
             switch (entryButton.config.itemInfo.itemType)
             {
