@@ -155,10 +155,10 @@ public class GameplayScreen : UI.Abstract.Screen<GameplayScreen>
 
     private static int gamesPlayedForAds = 0;
 
-    public void GameOver(float delay = 2f, string debugger = "")
+    public void GameOver(float delay = 2f, string logMessage = "")
     {
         GamesPlayed++;
-        Debug.Log(debugger);
+        Debug.Log(logMessage);
         if (GamesPlayed > 0)
         {
             if (GamesPlayed % 2 == 0)
