@@ -11,23 +11,27 @@ using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
 
-// The admin program (AdminScene) against the in-process tournament stand-in; its PlayerPrefs (the
-// admin's credential) live in a folder of their own so other tests keep theirs.
+// The admin program (AdminScene) against a tournament stand-in of its own, so that its
+// tournaments are not offered to other tests' players; its PlayerPrefs (the admin's credential)
+// live in a folder of their own so other tests keep theirs.
 public class AdminTests : IDisposable
 {
     static readonly string Dir = Path.Combine(Path.GetTempPath(), "admin-tests-" + Guid.NewGuid().ToString("N"));
     readonly string dataDir = Environment.GetEnvironmentVariable("GAME_DATA_DIR");
     readonly string id = Guid.NewGuid().ToString("N").Substring(0, 6);
+    readonly ServiceScope service;
 
     public AdminTests()
     {
         Directory.CreateDirectory(Dir);
         Environment.SetEnvironmentVariable("GAME_DATA_DIR", Dir);
         PlayerPrefs.Reload();
+        service = new ServiceScope();
     }
 
     public void Dispose()
     {
+        service.Dispose();
         ATSampleFlowHelper.ClearCache();
         ATSampleFlowHelper.liveTournament = null;
         Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
@@ -96,7 +100,7 @@ public class AdminTests : IDisposable
     {
         using (var http = new HttpClient())
         {
-            var request = new HttpRequestMessage(HttpMethod.Post, TestSetup.Server.AdminUrl + route) { Content = new StringContent(JsonConvert.SerializeObject(body), Encoding.UTF8, "application/json") };
+            var request = new HttpRequestMessage(HttpMethod.Post, ATAdmin.ATAdminConstants.Server.URL + route) { Content = new StringContent(JsonConvert.SerializeObject(body), Encoding.UTF8, "application/json") };
             request.Headers.Add("X-Api-Key", TournamentServer.Server.DefaultAdminKey);
             return JObject.Parse(http.Send(request).Content.ReadAsStringAsync().Result);
         }
